@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class TutorialTrigger : MonoBehaviour
+{
+    public Transform TextObject;
+
+
+    /// <summary>
+    /// The text is shown only while the player stays inside the volume.
+    /// </summary>
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+        {
+            TextObject.gameObject.SetActive(true);
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.tag == "Player")
+        {
+            TextObject.gameObject.SetActive(false);
+        }
+    }
+}
