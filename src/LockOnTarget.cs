@@ -6,7 +6,7 @@ using Rewired;
 /// </summary>
 public class LockOnTarget : MonoBehaviour {
 
-    public Player p;
+    public Rewired.Player p;
 
     public Transform currentTarget;
     public Transform hoverTarget;

@@ -19,7 +19,7 @@ public class MultiCamera : CameraBase
     // Current mode of the camera
     private CameraMode mode = new CameraMode();
 
-    private Player p;
+    private Rewired.Player p;
 
     [Header("General Variables")]
     public float minFollowDistance = 4;

@@ -11,7 +11,7 @@ public class ShootForward : MonoBehaviour {
 
 	public float RecentlyShot = 0;
 	public Character source;
-	private Player p;
+	private Rewired.Player p;
 
 	public bool WaitForNewPress = false;
 
