@@ -66,7 +66,7 @@ public class CameraBase : MonoBehaviour
 				{
 					// Fade rate is speed times VolumeFadeSpeed per second. With speed 1 that is 4
 					// per second, so a full fade from 1 to 0 takes about 0.25 seconds.
-					MusicVolume = Mathf.Max( MusicVolume + Time.deltaTime * MusicVolumeDirection * VolumeFadeSpeed );
+					MusicVolume = Mathf.Max( MusicVolume + Time.deltaTime * MusicVolumeDirection * VolumeFadeSpeed, 0 );
 					Music.volume = MusicVolume;
 					if ( MusicVolume <= 0 )
 					{
@@ -82,7 +82,7 @@ public class CameraBase : MonoBehaviour
 				//We are fading music in
 				else if ( MusicVolumeDirection > 0 )
 				{
-					MusicVolume = Mathf.Min( MusicVolume + Time.deltaTime * MusicVolumeDirection * VolumeFadeSpeed );
+					MusicVolume = Mathf.Min( MusicVolume + Time.deltaTime * MusicVolumeDirection * VolumeFadeSpeed, 1 );
 					Music.volume = MusicVolume;
 					if ( MusicVolume >= 1 )
 						MusicVolumeDirection = 0;

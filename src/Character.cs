@@ -273,6 +273,7 @@ public class Character : ObjectBase {
 		foreach(StatusEffect i in RemovalList){
 			StatusEffects.Remove(i);
 		}
+		if(isPlayer) HallucinationManager.HallucinationLevel = hallucinationLevel;
 	}
 
 	/// <summary>
@@ -355,7 +356,6 @@ public class Character : ObjectBase {
 			// The loop walks backwards so that RemoveAt does not skip the next envelope.
 			for(int i = Envelopes.Count-1; i >= 0; i--){
 				CurrentMovement += Envelopes[i].GetDirection() * Time.deltaTime;
-                Envelopes[i].UpdateEnvelope();
                 if(!Envelopes[i].UpdateEnvelope()){
                     Envelopes.RemoveAt(i);
                 }
@@ -401,6 +401,12 @@ public class Character : ObjectBase {
 
 		if(!wasGround && isGrounded){
 			land();
+		}
+		// A ground jump stays possible for CoyoteTime seconds after leaving the ground.
+		if(isGrounded){
+			CoyoteTimer = CoyoteTime;
+		}else{
+			CoyoteTimer -= Time.deltaTime;
 		}
 
         Knockback = Knockback.normalized * Mathf.Max(0, Knockback.magnitude - KNOCKBACK_FRIC * Time.deltaTime); 
@@ -629,6 +635,7 @@ public class Character : ObjectBase {
 		if(normal.magnitude > Mathf.Abs(hit.normal.normalized.y) * 1.02f){
             if(Vector3.Dot(hit.moveDirection.normalized, hit.normal) < 0.8){
 				wallNormal = hit.normal;
+				againstWall = true;
 				var pushvector = new Vector3(wallNormal.x, 0, wallNormal.z) * WalkMovement.magnitude;
 				if(DashTimer > 0){
 					pushvector = new Vector3(wallNormal.x, 0, wallNormal.z) * DashVector.magnitude;
@@ -837,6 +844,15 @@ public class Character : ObjectBase {
 		}
 	}
 	
+	public void SetInMysteriousPlace(Vector3 resetLocation){
+		inMysteriousPlace = true;
+		MysteriousPlaceResetLocation = resetLocation;
+	}
+
+	public void SetOutMysteriousPlace(){
+		inMysteriousPlace = false;
+	}
+
 	public void Interact(){
 		if(onInteractive && !GameManager.Paused()){
 			CurrentInteractive.OnInteract(this);
