@@ -76,7 +76,7 @@ public class ComboSystem : WeaponBase
                 }
             }
         }
-        else if (CurrentAttack.AttackTimer > 0f)
+        else if (CurrentAttack != null && CurrentAttack.AttackTimer > 0f)
         {
             CurrentAttack.AttackTimer -= Time.deltaTime;
             CurrentAttack.ComboTimer += Time.deltaTime;
@@ -127,16 +127,15 @@ public class ComboSystem : WeaponBase
             if (CurrentAttack.TelegraphTimer > 0)
             {
                 InTelegraph = true;
+                TelegraphTimer = CurrentAttack.TelegraphTimer;
             }
             else
             {
                 InAttack = true;
 
             }
-            // These values are set on the attack itself. VolleyAmt 3 stores a counter of 2.
-            CurrentAttack.VolleyCounter = CurrentAttack.VolleyAmt - 1;
-
-            CurrentAttack.VolleyTimer = CurrentAttack.VolleyRate;
+            // Each pattern counts its own VolleyAmt volleys, the first one as the attack begins.
+            foreach (ShotPattern p in CurrentAttack.ShotPatterns) { p.VolleyCounter = CurrentAttack.VolleyAmt; p.VolleyTimer = 0; }
         }
 
 
@@ -150,15 +149,14 @@ public class ComboSystem : WeaponBase
             if (CurrentAttack.TelegraphTimer > 0)
             {
                 InTelegraph = true;
+                TelegraphTimer = CurrentAttack.TelegraphTimer;
             }
             else
             {
                 InAttack = true;
 
             }
-            CurrentAttack.VolleyCounter = CurrentAttack.VolleyAmt - 1;
-
-            CurrentAttack.VolleyTimer = CurrentAttack.VolleyRate;
+            foreach (ShotPattern p in CurrentAttack.ShotPatterns) { p.VolleyCounter = CurrentAttack.VolleyAmt; p.VolleyTimer = 0; }
         }
 
 

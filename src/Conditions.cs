@@ -57,14 +57,17 @@ public class CheckDistance : Condition
 }
 
 /// <summary>
-/// Passes while nothing on the character's SolidLayers lies between it and its target.
+/// Passes while nothing on the character's SolidLayers lies between its centre and its target's.
 /// </summary>
 public class CheckLineOfSight : Condition
 {
     public override bool Check()
     {
-        LayerMask solid = controller.GetComponent<Character>().SolidLayers;
-        return !Physics.Linecast(controller.transform.position, controller.target.position, solid);
+        Character character = controller.GetComponent<Character>();
+        ObjectBase other = controller.target.GetComponent<ObjectBase>();
+        Vector3 from = controller.transform.position + character.GetCenterOffset();
+        Vector3 to = controller.target.position + (other != null ? other.GetCenterOffset() : Vector3.zero);
+        return !Physics.Linecast(from, to, character.SolidLayers);
     }
 }
 

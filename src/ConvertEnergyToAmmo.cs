@@ -81,6 +81,7 @@ public class ConvertEnergyToAmmo: MonoBehaviour
                     EnergyBar.instance.transform.parent.gameObject.SendMessage("Shake", .3f);
                     player.Energy.decrease(ConversionRate);
                     inv.AddAmmo(AMMOTYPE.PISTOL, 1);
+                    EnergyResevoir -= ConversionRate;
                 }
             }
             // Refreshed every held frame, wind-up included, so the player stays frozen until about

@@ -23,8 +23,7 @@ public static class GameManager
     // Where Save writes; a bare file name lands in the working directory.
     public static string SavePath = "save.txt";
 
-    // The scene now loaded; each scene keeps its own LevelData entry.
-    public static string CurrentScene = string.Empty;
+    // One entry per scene visited, found by the scene's name.
     public static List<LevelSaveData> LevelData = new List<LevelSaveData>();
     public static HashSet<GlobalFlag> GlobalFlags = new HashSet<GlobalFlag>();
     public static List<string> Achievements = new List<string>();
@@ -38,18 +37,19 @@ public static class GameManager
     }
 
     /// <summary>
-    /// The index of the current scene's entry in LevelData, made on first use.
+    /// The index of the loaded scene's entry in LevelData, made on first use.
     /// </summary>
     public static int GetCurrentLevel()
     {
+        string scene = SceneManager.GetActiveScene().name;
         for (int i = 0; i < LevelData.Count; i++)
         {
-            if (LevelData[i].Scene == CurrentScene)
+            if (LevelData[i].Scene == scene)
             {
                 return i;
             }
         }
-        LevelData.Add(new LevelSaveData(CurrentScene));
+        LevelData.Add(new LevelSaveData(scene));
         return LevelData.Count - 1;
     }
 
@@ -101,7 +101,6 @@ public static class GameManager
 
     public static void GoToLevel(string scene)
     {
-        CurrentScene = scene;
         SceneManager.LoadScene(scene);
     }
 
@@ -114,7 +113,7 @@ public static class GameManager
         CultureInfo c = CultureInfo.InvariantCulture;
         List<string> lines = new List<string>();
         lines.Add(string.Format(c, "checkpoint {0} {1} {2} {3}", CheckpointActive, CheckpointLocation.x, CheckpointLocation.y, CheckpointLocation.z));
-        lines.Add("scene " + CurrentScene);
+        lines.Add("scene " + SceneManager.GetActiveScene().name);
         foreach (GlobalFlag flag in GlobalFlags)
         {
             lines.Add("global " + (int)flag);

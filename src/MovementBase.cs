@@ -191,6 +191,7 @@ public class MovementBase : MonoBehaviour
         // Normalizing keeps diagonals no faster than straight moves, and any tilt past the dead
         // zone gives full acceleration. No input stays zero.
         newInput = newInput.normalized * controller.GetCurrentAcceleration();
+        controller.AddForce(newInput);
 
         if (p.GetButtonDown(DashButton))
         {

@@ -136,6 +136,7 @@ namespace UnityEngine
                 foreach (object e in (IList)v) nl.Add(CopyValue(e, map));
                 return nl;
             }
+            if (v is ICollection && t.Namespace == "System.Collections.Generic") return map[v] = Activator.CreateInstance(t, v);  // engine state (Dictionary, HashSet)
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 object n = Activator.CreateInstance(t, true);
