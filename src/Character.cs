@@ -556,7 +556,8 @@ public class Character : ObjectBase {
 					}
 					dashMag -= DashFriction * Time.deltaTime;
 				}
-
+			}
+			if(dashMag > 0){
 				DashVector = DashVector.normalized * dashMag;
 				DashVector = angleDif * DashVector;
 			}else{

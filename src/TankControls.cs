@@ -46,7 +46,7 @@ public class TankControls : MovementBase
            transform.Rotate(new Vector3(0f, controller.rotationSpeed, 0f));
 
             // MOVEMENT
-            float trav = (checkForward() - checkBack());
+            float trav = (Mathf.Max(checkForward(), 0f) - checkBack());
             if (trav > 0f)
             {
                 // Both angles are read from the same rotation in the same frame.

@@ -5,7 +5,8 @@ using Xunit;
 // Characters, damage, items and the player's control schemes, in a scene driven frame by frame.
 public class CharacterTests
 {
-    static void Press(string button) { Input.SetButton(button, true); EngineLoop.Step(); Input.SetButton(button, false); }
+    // The press frame, then the release frame.
+    static void Press(string button) { Input.SetButton(button, true); EngineLoop.Step(); Input.SetButton(button, false); EngineLoop.Step(); }
 
     [Fact]
     public void AddForceAcceleratesToMaxSpeedAndFrictionStops()
@@ -44,7 +45,7 @@ public class CharacterTests
         Assert.Equal(new Vector3(40, 0, 0), p.DashVector);
         EngineLoop.Step();
         Assert.True(p.DashEffect.activeSelf);
-        EngineLoop.Run(0.6f);                 // past DashTime 0.5
+        EngineLoop.Run(0.5f);                 // DashTime
         float before = p.DashVector.x;
         EngineLoop.Step();
         Assert.Equal(8, before - p.DashVector.x, 3);  // 200/s, doubled on the ground
@@ -64,6 +65,8 @@ public class CharacterTests
         Assert.Equal(Vector3.zero, p.DashVector);
         Assert.True(p.Knockback.x < -15);
         Assert.Equal("Idle", p.Anim.CurrentState);
+        EngineLoop.Step();
+        Assert.NotEqual(1, p.VisualObject.localScale.y);   // FeedbackEffects wobbles
     }
 
     [Fact]
@@ -180,7 +183,300 @@ public class CharacterTests
         e.SendMessage("TakeDamage", Hit(1, Vector3.zero));
         EngineLoop.Step();
         Assert.True(e == null);
-        Assert.True(new Vector3(0, 1, 5) == GameObject.Find("Death Effect(Clone)").transform.position);
+        TestScene.Near(new Vector3(0, 1, 5), GameObject.Find("Death Effect(Clone)").transform.position);
         Assert.Equal(0, Time.timeScale);                    // the camera's freeze frames
+    }
+
+    static AudioClip Clip(string name) { return AudioClip.Create(name, 100, 1, 100, false); }
+
+    [Fact]
+    public void BossDestructionRevertsMusicGivesAchievementAndStartsCutsceneInsteadOfRemoval()
+    {
+        TestScene.Scene();
+        AudioSource music = Camera.main.GetComponent<AudioSource>();
+        AudioClip level = Clip("level"), fight = Clip("fight");
+        Camera.main.GetComponent<CameraBase>().ChangeLevelMusic(level, 1);
+        Character boss = TestScene.Enemy(new Vector3(0, 0, 5));
+        boss.isBoss = boss.hasAchievement = boss.hasCutscene = true;
+        boss.AchievementTag = "BOSS"; boss.DisplayName = "Moth"; boss.FightMusic = fight;
+        var scene = new GameObject("Cutscene");
+        scene.SetActive(false);
+        boss.CutsceneObject = scene.AddComponent<Cutscene>();
+        EngineLoop.Run(1);
+        Assert.Same(fight, music.clip);
+        Assert.True(GameManager.InBossFight);
+        Assert.Equal("Moth", BossHealthManager.BossName);
+        boss.SendMessage("TakeDamage", Hit(10, Vector3.zero));
+        Assert.False(GameManager.InBossFight);
+        Assert.Contains("BOSS", GameManager.Achievements);
+        Assert.True(scene.activeSelf);
+        EngineLoop.Run(1);
+        Assert.Same(level, music.clip);
+        Assert.True(boss != null);
+    }
+
+    static GameObject Pit(Vector3 pos)
+    {
+        GameObject pit = TestScene.Box(pos, new Vector3(2, 1, 2), 0);
+        pit.tag = "Pit";
+        pit.GetComponent<BoxCollider>().isTrigger = true;
+        return pit;
+    }
+
+    [Fact]
+    public void PitRemovesOthersAtOnceAndThePlayerASecondAfterFalling()
+    {
+        Player p = TestScene.Scene();
+        Character e = TestScene.Enemy(new Vector3(5, 0, 0));
+        Pit(new Vector3(5, 0.5f, 0));
+        Pit(new Vector3(0, 0.5f, 0));
+        EngineLoop.Step();
+        Assert.True(e == null);
+        Assert.True(p.Falling);
+        EngineLoop.Run(0.9f);
+        Assert.True(p != null);
+        for (int i = 0; i < 10 && p != null; i++) EngineLoop.Step();
+        Assert.True(p == null);
+    }
+
+    [Fact]
+    public void StunLeavesTheFrozenVisualBehind()
+    {
+        TestScene.Scene();
+        Character e = TestScene.Enemy(new Vector3(0, 0, 5));
+        e.StunEffect = new GameObject("Stars").transform;
+        Transform visual = e.VisualObject;
+        EngineLoop.Step();
+        e.Stun();
+        EngineLoop.Step();
+        Assert.True(e == null);
+        Assert.Null(visual.parent);
+        Assert.Equal(0, visual.GetComponent<Animator>().speed);
+        Assert.NotNull(GameObject.Find("Stars(Clone)"));
+    }
+
+    class Lever : InteractiveObject { public Character user; public override void OnInteract(Character c) { user = c; } }
+    class Crate : MonoBehaviour { public Vector3 thrown; void MakeProjectile(Vector3 v) { thrown = v; } }
+
+    [Fact]
+    public void InteractUsesTouchedObjectAndThrowsHeldOneAtTheLockedTarget()
+    {
+        Player p = TestScene.Scene();
+        var hitbox = new GameObject("Interact Hitbox");
+        hitbox.AddComponent<SphereCollider>().isTrigger = true;
+        hitbox.AddComponent<Rigidbody>().isKinematic = true;
+        p.interactHitbox = hitbox.transform;
+        Lever lever = TestScene.Box(new Vector3(0, 0, 1.5f), Vector3.one, 0).AddComponent<Lever>();
+        lever.GetComponent<BoxCollider>().isTrigger = true;
+        lever.hoverText = "Pull";
+        EngineLoop.Run(0.1f);
+        Press("Interact");
+        Assert.Same(p, lever.user);
+        Assert.Equal("Pull", GameUIController.instance.HoverText);
+
+        Crate crate = new GameObject("Crate").AddComponent<Crate>();
+        p.SetHolding(crate.transform);
+        Press("Interact");
+        Assert.Equal(new Vector3(0, 0, 200), crate.thrown);
+        Assert.Equal("Throw", p.Anim.CurrentState);
+        TestScene.Target(new Vector3(3, 1, 10));
+        Press("LockOn");
+        p.SetHolding(crate.transform);
+        Press("Interact");
+        TestScene.Near(new Vector3(3, 1, 10).normalized * 200, crate.thrown);
+        TestScene.Near(new Vector3(0, 1, 1), crate.transform.position);
+        Assert.False(p.IsHolding());
+    }
+
+    [Fact]
+    public void PathfindingArrivesAndCancels()
+    {
+        TestScene.Scene();
+        Character npc = TestScene.Enemy(new Vector3(0, 0, 5));
+        npc.triggered = false;
+        EngineLoop.Step();
+        npc.FindPath(new Vector3(0, 0, 8));
+        npc.pathfinding = true;
+        EngineLoop.Run(1.5f);
+        npc.CheckPathfinding();
+        Assert.False(npc.pathfinding);
+        Assert.Equal(8, npc.transform.position.z, 3);
+        npc.FindPath(new Vector3(0, 0, 20));
+        EngineLoop.Run(0.5f);
+        npc.CancelPath();
+        EngineLoop.Run(0.5f);
+        Assert.Equal(9.75f, npc.transform.position.z, 2);
+        Assert.False(npc.agent.enabled);
+    }
+
+    [Fact]
+    public void CutsceneUpdateHandsTheBodyToTheAgentWithFootsteps()
+    {
+        TestScene.Scene();
+        Character npc = TestScene.Enemy(new Vector3(0, 0, 5));
+        npc.triggered = false;
+        npc.FootstepSound = Clip("step");
+        npc.FootstepRate = 0.25f;
+        GameManager.InCutscene = true;
+        EngineLoop.Step();
+        npc.FindPath(new Vector3(0, 0, 10));
+        EngineLoop.Run(1);
+        Assert.False(npc.controller.enabled);
+        Assert.Equal(8.5f, npc.transform.position.z, 1);
+        Assert.Equal(4, npc.GetComponent<AudioSource>().PlayedClips.Count);
+    }
+
+    // Highest feet height of a jump with Jump held for the given frames.
+    static float JumpApex(Player p, int held)
+    {
+        float apex = 0;
+        Input.SetButton("Jump", true);
+        for (int i = 0; i < 100; i++)
+        {
+            if (i == held) Input.SetButton("Jump", false);
+            EngineLoop.Step();
+            apex = Mathf.Max(apex, p.transform.position.y);
+        }
+        return apex;
+    }
+
+    [Fact]
+    public void FixedJumpReachesItsHeightAndHeldVariableJumpRisesHigherThanATap()
+    {
+        Player p = TestScene.Scene();
+        p.variableJumpHeight = false;
+        Assert.InRange(JumpApex(p, 1), 6, 6.7f);     // about 20^2 / (2 * 30)
+        p.variableJumpHeight = true;
+        p.JumpForce = 200;
+        p.controller.stepOffset = 0.05f;
+        float tap = JumpApex(p, 1), held = JumpApex(p, 20);
+        Assert.InRange(tap, 0.01f, 0.5f);
+        Assert.True(held > 10 * tap);
+    }
+
+    [Theory]
+    [InlineData(1, true)]
+    [InlineData(10, false)]
+    public void CoyoteTimeAllowsAGroundJumpJustAfterLeavingTheGround(int framesInAir, bool jumps)
+    {
+        Player p = TestScene.Scene();
+        p.variableJumpHeight = false;
+        p.transform.position = new Vector3(0, 5, 0);
+        for (int i = 0; i < framesInAir; i++) EngineLoop.Step();
+        Input.SetButton("Jump", true);
+        EngineLoop.Step();
+        Assert.Equal(jumps, p.verticalSpeed == -p.JumpForce);
+    }
+
+    [Fact]
+    public void DoubleJumpOnceInTheAirUntilLanding()
+    {
+        Player p = TestScene.Scene();
+        p.variableJumpHeight = false;
+        p.CAN_DOUBLE_JUMP = true;
+        Press("Jump");
+        EngineLoop.Run(0.2f);
+        Input.SetButton("Jump", true);
+        EngineLoop.Step();
+        Assert.Equal(-30, p.verticalSpeed);
+        Input.SetButton("Jump", false);
+        EngineLoop.Step();
+        Press("Jump");
+        Assert.True(p.verticalSpeed > -29);
+        EngineLoop.Run(3);
+        Assert.False(p.doubleJumpUsed);
+    }
+
+    [Fact]
+    public void WallJumpPushesOffTheTouchedWall()
+    {
+        Player p = TestScene.Scene();
+        p.CoyoteTime = p.CoyoteTimer = 0;
+        TestScene.Box(new Vector3(1.5f, 3, 0), new Vector3(1, 6, 4));
+        p.transform.position = new Vector3(0.55f, 3, 0);
+        EngineLoop.Step();
+        Assert.True(p.againstWall);
+        Input.SetButton("Jump", true);
+        EngineLoop.Step();
+        Assert.Equal(new Vector3(-40, 0, 0), p.WalkMovement);
+        Assert.Equal(p.JUMP_FORCE_TIME, p.JumpForceTimer);
+    }
+
+    [Fact]
+    public void DashGoesInTheStickDirectionSeenFromTheCamera()
+    {
+        Player p = TestScene.Scene();
+        Input.SetAxis("Move Horizontal", 1);
+        Press("Dash");
+        Assert.True(p.InAction);
+        TestScene.Near(new Vector3(1, 0, 0), p.DashVector.normalized);
+    }
+
+    static T Scheme<T>(Player p) where T : MovementBase
+    {
+        Object.DestroyImmediate(p.GetComponent<MovementBase>());
+        T scheme = p.gameObject.AddComponent<T>();
+        EngineLoop.Step();
+        return scheme;
+    }
+
+    [Fact]
+    public void TankControlsTurnTheBodyAndThrustAlongIt()
+    {
+        Player p = TestScene.Scene();
+        Scheme<TankControls>(p);
+        p.ROT_ACC = 10;
+        Input.SetAxis("Aim Horizontal", 1);
+        EngineLoop.Run(0.06f);
+        Input.SetAxis("Aim Horizontal", 0);
+        EngineLoop.Step();
+        Assert.Equal(0, p.rotationSpeed);
+        Assert.InRange(p.transform.eulerAngles.y, 60, 62);   // 10 + 20 + 30 per frame, plus the body's own spin
+        Input.SetAxis("Move Vertical", 1);
+        EngineLoop.Run(1);
+        Assert.True(Vector3.Dot(p.transform.position.normalized, p.transform.forward) > 0.99f);
+    }
+
+    [Fact]
+    public void SixDegreesOfFreedomElevatesAndRolls()
+    {
+        Player p = TestScene.Scene();
+        Scheme<SixDegreesOfFreedom>(p);
+        p.hasGravity = false;       // a craft, in the air
+        p.verticalSpeed = 0;
+        p.transform.position = new Vector3(0, 5, 0);
+        p.ROT_ACC = 5;
+        Input.SetAxis("Elevation", 1);
+        Input.SetAxis("Roll", 1);
+        EngineLoop.Step();
+        Assert.Equal(5, p.transform.eulerAngles.z, 3);
+        Input.SetAxis("Roll", 0);
+        EngineLoop.Run(1);
+        Assert.True(p.transform.position.y > 12);
+    }
+
+    // Faults in the rules these rest on.
+
+    [Fact]
+    public void MovementEnvelopePushesForItsWholeDurationAndBashClearsIt()
+    {
+        Player p = TestScene.Scene();
+        p.AddEnvelope(new MovementEnvelope(new Vector3(10, 0, 0), 1));
+        EngineLoop.Run(1.5f);
+        Assert.Equal(10, p.transform.position.x, 0);
+        p.AddEnvelope(new MovementEnvelope(new Vector3(10, 0, 0), 1));
+        p.Bash();
+        EngineLoop.Run(0.5f);
+        Assert.Equal(10, p.transform.position.x, 0);
+    }
+
+    [Fact]
+    public void TankControlsReverseNoFasterThanForward()
+    {
+        Player p = TestScene.Scene();
+        Scheme<TankControls>(p);
+        Input.SetAxis("Move Vertical", -1);
+        EngineLoop.Run(1);
+        Assert.InRange(p.WalkMovement.magnitude, 9, 10);
     }
 }

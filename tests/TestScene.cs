@@ -30,6 +30,11 @@ public static class TestScene
         EnergyBar.instance = null;
     }
 
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+    {
+        Xunit.Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", got " + actual);
+    }
+
     public static GameObject Box(Vector3 center, Vector3 size, int layer = Solid)
     {
         var g = new GameObject("Box") { layer = layer };
@@ -94,13 +99,24 @@ public static class TestScene
         return p;
     }
 
-    // Ground, main camera (MultiCamera unless told) and the player at the origin, started.
+    // The HUD: hover text and the lock-on marker.
+    public static GameUIController Hud()
+    {
+        GameUIController hud = new GameObject("HUD").AddComponent<GameUIController>();
+        hud.LockTarget = new GameObject("Lock Marker").transform;
+        hud.LockTarget.gameObject.AddComponent<LockOnTargetEffects>();
+        return hud;
+    }
+
+    // Ground, HUD, main camera (MultiCamera unless told) and the player at the origin, started.
     public static Player Scene<T>() where T : CameraBase
     {
         Reset();
         Ground();
-        MakeCamera<T>(new Vector3(0, 3, -8));
+        Hud();
+        T cam = MakeCamera<T>(new Vector3(0, 3, -8));
         Player p = MakePlayer(Vector3.zero);
+        cam.Target = p.transform;
         EngineLoop.Step();
         return p;
     }

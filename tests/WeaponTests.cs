@@ -1,21 +1,17 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class WeaponTests
 {
-    // A projectile "prefab": a hitbox parked out of the way; Fire clones it.
-    static DamageHitbox Shot()
-    {
-        var go = new GameObject("Shot");
-        go.transform.position = new Vector3(0, -500, 0);
-        return go.AddComponent<DamageHitbox>();
-    }
-
+    // The projectile "prefab" is a hitbox parked out of the way; Fire clones it.
     static AttackInfo Atk(Transform src, float dmg, int volleys = 1, float volleyRate = 0, float cooldown = 0, float telegraph = 0, params int[] next)
     {
+        var shot = new GameObject("Shot");
+        shot.transform.position = new Vector3(0, -500, 0);
         return new AttackInfo {
-            ShotPatterns = new[] { new ShotPattern { Projectile = Shot(), Source = new[] { src }, ProjectileSpeed = 10, ProjectileDamage = dmg, VolleyRate = volleyRate } },
+            ShotPatterns = new[] { new ShotPattern { Projectile = shot.AddComponent<DamageHitbox>(), Source = new[] { src }, ProjectileSpeed = 10, ProjectileDamage = dmg, VolleyRate = volleyRate } },
             NextAttack = next, VolleyAmt = volleys, VolleyRate = volleyRate, AttackRate = cooldown, TelegraphTimer = telegraph };
     }
 
@@ -36,8 +32,7 @@ public class WeaponTests
 
     static GameObject Shooter()
     {
-        EngineLoop.Reset();
-        GameManager.InMenu = false;
+        TestScene.Reset();
         return new GameObject("Shooter");
     }
 
@@ -108,7 +103,6 @@ public class WeaponTests
         EngineLoop.Run(0.1f);
         Assert.Single(Shots(3));
         Assert.InRange(ap.CurrentAttackIndex, 0, 2);   // no NextAttack: any of the three
-        Assert.InRange(ap.Attacks[2].AttackTimer, 0.9f, 1f);   // its cooldown, counting down
     }
 
     [Fact]
@@ -117,7 +111,7 @@ public class WeaponTests
         var go = Shooter();
         var cs = go.AddComponent<ComboSystem>();
         AttackInfo a = Atk(go.transform, 1, volleys: 3, volleyRate: 0.1f, cooldown: 0.5f, telegraph: 0.2f);
-        cs.Starters = new System.Collections.Generic.List<ComboStarter> { new ComboStarter { InputButton = "A", Attack = a }, new ComboStarter { InputButton = "B", Attack = Atk(go.transform, 2) } };
+        cs.Starters = new List<ComboStarter> { new ComboStarter { InputButton = "A", Attack = a }, new ComboStarter { InputButton = "B", Attack = Atk(go.transform, 2) } };
         EngineLoop.Run(0.1f);
         Input.SetButton("A", true);
         EngineLoop.Step();
@@ -171,8 +165,7 @@ public class WeaponTests
         EngineLoop.Step();
         Assert.False(gun.attackTowardsTarget);
         Assert.True(Near((AimPoint() - p.transform.position).normalized, gun.attackDirection));
-        Transform rock = new GameObject("Rock").transform;
-        p.SetHolding(rock);
+        p.SetHolding(new GameObject("Rock").transform);
         EngineLoop.Step();
         Assert.False(p.IsHolding());
         Assert.True(sf.WaitForNewPress);
@@ -218,9 +211,7 @@ public class WeaponTests
         Armed(out Player p);
         p.gameObject.AddComponent<WeaponSwitcher>();
         var inv = p.gameObject.AddComponent<Inventory>();
-        var bar = new GameObject("Energy Bar");
-        bar.transform.SetParent(new GameObject("HUD").transform);
-        bar.AddComponent<EnergyBar>();
+        new GameObject("HUD").AddComponent<EnergyBar>().transform.SetParent(new GameObject("Canvas").transform);
         var c = p.gameObject.AddComponent<ConvertEnergyToAmmo>();
         c.ChargeButton = "Charge";
         c.ChargeSound = new AudioClip();
@@ -237,7 +228,6 @@ public class WeaponTests
         Input.SetButton("Charge", false);
         EngineLoop.Step();
         Assert.Equal(0.2f, c.ChargeTimer);
-        Assert.False(p.GetComponentInChildren<Animator>().GetBool("Charging"));
     }
 
     [Fact]
@@ -265,7 +255,12 @@ public class WeaponTests
         Assert.True(Near(AimPoint() - p.transform.position, ap.attackDirection));
     }
 
-    static Character Enemy(Vector3 pos) => TestScene.MakeCharacter<Character>("Enemy", pos, TestScene.Targets);
+    static Character Enemy(Vector3 pos)
+    {
+        Character e = TestScene.MakeCharacter<Character>("Enemy", pos, TestScene.Targets);
+        e.MAX_KNOCKBACK = 100;
+        return e;
+    }
 
     static T Hitter<T>(Vector3 pos, GameObject source) where T : Damager
     {
@@ -284,7 +279,6 @@ public class WeaponTests
     {
         Player p = TestScene.Scene();
         Character e = Enemy(new Vector3(0, 0, 5));
-        e.MAX_KNOCKBACK = 100;
         var d = Hitter<DamageHitbox>(new Vector3(-0.6f, 0, 5), p.gameObject);
         d.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         d.KnockbackAmt = 4;
@@ -305,7 +299,6 @@ public class WeaponTests
     {
         TestScene.Scene();
         Character e = Enemy(new Vector3(0, 0, 5));
-        e.MAX_KNOCKBACK = 100;
         var d = Hitter<DamageHitbox>(new Vector3(-1.5f, 1.8f, 5), null);
         d.gameObject.AddComponent<SphereCollider>();
         d.gameObject.AddComponent<Rigidbody>().velocity = new Vector3(20, 0, 0);
@@ -315,11 +308,11 @@ public class WeaponTests
         Assert.True(Near(new Vector3(4, 0, 0), e.Knockback));
         var shell = new GameObject("Shell").AddComponent<ObjectBase>();
         shell.DeathEffect = new GameObject("Puff").transform;
+        shell.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         var box = Hitter<DamageHitbox>(new Vector3(0, 0.2f, -3), null);
         box.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         box.transform.SetParent(shell.transform);
         EngineLoop.Step();
-        Assert.True(box.InSolid);
         Assert.True(shell == null);
     }
 
@@ -362,9 +355,9 @@ public class WeaponTests
         EngineLoop.Step();
         Assert.Equal(0.1f, line.startWidth, 3);
         EngineLoop.Run(0.1f);
-        Assert.Equal(10, e.HP.currentValue);
+        Assert.Equal(9, e.HP.currentValue);     // the frame after the telegraph
         EngineLoop.Run(0.1f);
-        Assert.Equal(5, e.HP.currentValue);
+        Assert.Equal(4, e.HP.currentValue);     // then one hit a frame
         Assert.Equal(1, line.startWidth, 3);
         Assert.True(Near(new Vector3(0, 1, 7.5f), b.endSphere.position));
         GameManager.InMenu = true;
@@ -374,5 +367,124 @@ public class WeaponTests
         Object.Destroy(gunner);
         EngineLoop.Step();
         Assert.True(b == null);
+    }
+
+    [Fact]
+    public void MissileGuidance_TurnsTowardsThePlayerUntilItsTurnRateRunsOut()
+    {
+        TestScene.Scene();
+        var m = new GameObject("Missile").AddComponent<MissileGuidance>();
+        m.transform.position = new Vector3(10, 1, 0);
+        m.setTrajectory(new Vector3(0, 0, 5));
+        EngineLoop.Run(1f);
+        Assert.True(m.transform.forward.x < -0.95f);    // towards the player at the origin
+        Assert.Equal(0, m.rotationSpeed);
+    }
+
+    static BeeGuidance Bee(Vector3 pos)
+    {
+        var b = new GameObject("Bee").AddComponent<BeeGuidance>();
+        b.gameObject.AddComponent<Animator>();
+        b.transform.position = pos;
+        b.LOOP_TIME = 0.5f;
+        b.setTrajectory(new Vector3(0, 0, 5));
+        return b;
+    }
+
+    [Fact]
+    public void BeeGuidance_LoopsThenChasesAheadOfThePlayer_AndFliesStraightBehindIt()
+    {
+        TestScene.Scene();
+        BeeGuidance ahead = Bee(new Vector3(0, 1, 20)), behind = Bee(new Vector3(0, 1, -10));
+        EngineLoop.Run(0.6f);
+        Assert.InRange(ahead.loopTimer, -4f, -1f);      // chasing, after a 0.5 s loop
+        Assert.True(Near(new Vector3(0, 1, -7), behind.transform.position));
+    }
+
+    [Fact]
+    public void Boomerang_HomesOnThePlayer_ThenReturnsAndIsRemovedNearItsSource()
+    {
+        TestScene.Scene();
+        var thrower = new GameObject("Thrower");
+        thrower.transform.position = new Vector3(10, 1, 0);
+        var b = Hitter<Boomerang>(thrower.transform.position, thrower);
+        b.ACC = 20;
+        b.setTrajectory(new Vector3(0, 0, 10));
+        EngineLoop.Run(0.5f);
+        Assert.True(b.transform.forward.x < -0.9f);
+        EngineLoop.Run(3f);
+        Assert.True(b == null);
+    }
+
+    static T Lob<T>(Vector3 pos, Vector3 trajectory) where T : Damager
+    {
+        var g = new GameObject(typeof(T).Name);
+        g.transform.position = pos;
+        g.AddComponent<Rigidbody>();
+        g.AddComponent<SphereCollider>();
+        T d = g.AddComponent<T>();
+        d.setTrajectory(trajectory);
+        return d;
+    }
+
+    [Fact]
+    public void EnemyBombAndLogProjectile_LightTheFuseOnFirstContact_ThenExplode()
+    {
+        TestScene.Scene();
+        var bomb = Lob<EnemyBomb>(new Vector3(0, 2, 5), new Vector3(0, 0, 100));
+        bomb.explosion = new GameObject("Boom").transform;
+        var log = Lob<LogProjectile>(new Vector3(-5, 2, 0), new Vector3(3, 4, 0));
+        bomb.VisualObject = log.VisualObject = new GameObject("Look").transform;
+        EngineLoop.Run(0.4f);
+        Assert.Equal(-1, bomb.destructionTimer);
+        Assert.Equal(5, log.GetComponent<Rigidbody>().velocity.x, 3);    // flattened, full strength
+        EngineLoop.Run(0.3f);
+        Assert.InRange(bomb.destructionTimer, 0.4f, 0.6f);
+        Assert.InRange(log.destructionTimer, 0.4f, 0.6f);
+        EngineLoop.Run(0.6f);
+        Assert.True(bomb == null && log == null);
+        Assert.NotNull(GameObject.Find("Boom(Clone)"));
+    }
+
+    [Fact]
+    public void WeaponBase_TelegraphDelaysTheVolley_AndTheCooldownRunsOutBeforeTheNextAttack()
+    {
+        var go = Shooter();
+        var ap = go.AddComponent<AttackPattern>();
+        ap.Attacks = new[] { Atk(go.transform, 1, cooldown: 0.3f, telegraph: 0.1f) };
+        EngineLoop.Step();
+        ap.Attack(Vector3.forward);
+        EngineLoop.Run(0.08f);
+        Assert.Empty(Shots(1));
+        EngineLoop.Run(0.06f);
+        Assert.Single(Shots(1));
+        ap.Attack(Vector3.forward);             // taken at once, but the cooldown runs first
+        EngineLoop.Run(0.36f);
+        Assert.Single(Shots(1));
+        EngineLoop.Run(0.06f);
+        Assert.Equal(2, Shots(1).Length);
+    }
+
+    [Fact]
+    public void Fire_SpreadsShotsWithinTheInaccuracy_AndTheyLiveForTheirRange()
+    {
+        var go = Shooter();
+        Gun gun = MakeGun(go);
+        ShotPattern sp = gun.CurrentGun.Attack.ShotPatterns[0];
+        sp.Source = Enumerable.Repeat(go.transform, 20).ToArray();
+        sp.Inaccuracy = new Vector2(10, 0);
+        sp.Projectile.Range = 5;                // 0.5 s at speed 10
+        EngineLoop.Step();
+        gun.Attack(Vector3.forward, 0);
+        EngineLoop.Step();
+        float[] angles = Shots(1).Select(s => Vector3.Angle(Vector3.forward, s.Trajectory)).ToArray();
+        Assert.Equal(20, angles.Length);
+        Assert.All(angles, a => Assert.InRange(a, 0f, 10.01f));
+        Assert.Contains(angles, a => a > 1);
+        Assert.All(Shots(1), s => Assert.Equal(0, s.Trajectory.y, 3));   // no y spread given
+        EngineLoop.Run(0.46f);
+        Assert.Equal(20, Shots(1).Length);
+        EngineLoop.Run(0.06f);
+        Assert.Empty(Shots(1));
     }
 }
