@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 
 // Characters, damage, items and the player's control schemes, in a scene driven frame by frame.

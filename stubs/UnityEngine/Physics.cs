@@ -119,6 +119,23 @@ namespace UnityEngine
                 if (!c.isTrigger && c != this && !c.transform.IsChildOf(t)) solids.Add(new KeyValuePair<Collider, Shape>(c, c.GetShape()));
             var hits = new List<ControllerColliderHit>();
             CollisionFlags flags = CollisionFlags.None;
+            // Like PhysX's controller, the move runs as an up pass, a side pass and a down pass;
+            // a hit reports the direction of the pass that made it.
+            Vector3 side = new Vector3(motion.x, 0f, motion.z);
+            foreach (Vector3 pass in new[] { new Vector3(0f, Math.Max(motion.y, 0f), 0f), side, new Vector3(0f, Math.Min(motion.y, 0f), 0f) })
+                if (pass != Vector3.zero) flags |= Sweep(pass, solids, hits);
+            collisionFlags = flags;
+            isGrounded = (flags & CollisionFlags.Below) != 0;
+            velocity = Time.deltaTime > 0f ? (t.position - start) / Time.deltaTime : Vector3.zero;
+            foreach (ControllerColliderHit hit in hits)
+                Messages.Send(gameObject, "OnControllerColliderHit", hit, true);
+            return flags;
+        }
+
+        CollisionFlags Sweep(Vector3 motion, List<KeyValuePair<Collider, Shape>> solids, List<ControllerColliderHit> hits)
+        {
+            Transform t = transform;
+            CollisionFlags flags = CollisionFlags.None;
             Shape me = GetShape();
             int steps = Math.Min(200, Math.Max(1, (int)Math.Ceiling(motion.magnitude / Math.Max(me.r * 0.5f, 0.01f))));
             Vector3 step = motion / steps;
@@ -138,19 +155,11 @@ namespace UnityEngine
                         pushed = true;
                         flags |= n.y > 0.01f ? CollisionFlags.Below : n.y < -0.01f ? CollisionFlags.Above : CollisionFlags.Sides;
                         ControllerColliderHit hit = hits.Find(h => ReferenceEquals(h.collider, s.Key));
-                        if (hit == null) hits.Add(hit = new ControllerColliderHit { controller = this, collider = s.Key });
+                        if (hit == null) hits.Add(hit = new ControllerColliderHit { controller = this, collider = s.Key, moveDirection = motion.normalized, moveLength = motion.magnitude });
                         hit.normal = n; hit.point = point;
                     }
                     if (!pushed) break;
                 }
-            }
-            collisionFlags = flags;
-            isGrounded = (flags & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? (t.position - start) / Time.deltaTime : Vector3.zero;
-            foreach (ControllerColliderHit hit in hits)
-            {
-                hit.moveDirection = motion.normalized; hit.moveLength = motion.magnitude;
-                Messages.Send(gameObject, "OnControllerColliderHit", hit, true);
             }
             return flags;
         }
