@@ -44,7 +44,6 @@ public static class Program
 
         GameObject player = new GameObject("Player");
         player.tag = "Player";
-        player.transform.position = new Vector3(0, 1, 0);
         player.AddComponent<CharacterController>();
         player.AddComponent<NavMeshAgent>().enabled = false;
         player.AddComponent<AudioSource>();
@@ -86,18 +85,20 @@ public static class Program
         enemy.AddComponent<AudioSource>();
         enemy.AddComponent<Animator>();
         Character soldier = Body(enemy.AddComponent<Character>(), new Vector3(20, 1, 45));
+        // The soldier's shot, a hitbox that lives for its Range: kept out of the way, as a prefab would be.
         GameObject bullet = new GameObject("Bullet");
+        bullet.transform.position = new Vector3(0, -100, 0);
         bullet.AddComponent<SphereCollider>().isTrigger = true;
-        bullet.AddComponent<Rigidbody>().useGravity = false;
-        bullet.AddComponent<DamageHitbox>().damageLayers = 1;
-        bullet.SetActive(false);
+        DamageHitbox shot = bullet.AddComponent<DamageHitbox>();
+        shot.damageLayers = 1;
+        shot.Range = 20;
         AttackPattern gun = enemy.AddComponent<AttackPattern>();
         gun.Attacks = new AttackInfo[] { new AttackInfo { AttackRate = 1, VolleyAmt = 1, NextAttack = new int[0],
-            ShotPatterns = new ShotPattern[] { new ShotPattern { Projectile = bullet.GetComponent<Damager>(),
+            ShotPatterns = new ShotPattern[] { new ShotPattern { Projectile = shot,
                 Source = new Transform[] { enemy.transform }, ProjectileSpeed = 20, ProjectileDamage = 1 } } } };
-        EnemySoldier brain = enemy.AddComponent<EnemySoldier>();
+        enemy.AddComponent<EnemySoldier>();
 
-        Console.WriteLine("second  player position        HP    switch  door    soldier position       bullets");
+        Console.WriteLine("second  player position        HP    lamp    door    soldier position       shots");
         // Walk forward past the checkpoint and the switch, tapping Interact every tenth of a second,
         // and on through the door once the switch has opened it.
         Input.SetAxis("Move Vertical", 1);
@@ -107,7 +108,7 @@ public static class Program
             EngineLoop.Step(0.02f);
             if (frame % 50 == 0)
             {
-                Console.WriteLine($"{frame / 50,6}  {player.transform.position,-22} {hero.HP.currentValue,4}  {(lamp.activeSelf ? "on" : "off"),-6}  {(flagDoor.Opened ? "open" : "shut"),-6}  {enemy.transform.position,-22} {UnityEngine.Object.FindObjectsOfType<DamageHitbox>().Length,4}");
+                Console.WriteLine($"{frame / 50,6}  {player.transform.position,-22} {hero.HP.currentValue,4}  {(lamp.activeSelf ? "on" : "off"),-6}  {(flagDoor.Opened ? "open" : "shut"),-6}  {enemy.transform.position,-22} {UnityEngine.Object.FindObjectsOfType<DamageHitbox>().Length - 1,4}");
             }
         }
         Console.WriteLine($"checkpoint saved: {GameManager.CheckpointActive} at {GameManager.CheckpointLocation}");

@@ -411,6 +411,15 @@ public class CharacterTests
         TestScene.Near(new Vector3(1, 0, 0), p.DashVector.normalized);
     }
 
+    [Fact]
+    public void StickWalksThePlayerAwayFromTheCamera()
+    {
+        Player p = TestScene.Scene();
+        Input.SetAxis("Move Vertical", 1);
+        EngineLoop.Run(0.5f);
+        Assert.True(p.transform.position.z > 1, "walked to " + p.transform.position);
+    }
+
     static T Scheme<T>(Player p) where T : MovementBase
     {
         Object.DestroyImmediate(p.GetComponent<MovementBase>());
