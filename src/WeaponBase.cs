@@ -149,15 +149,32 @@ public class WeaponBase : MonoBehaviour
     /// <summary>
     /// Makes the pattern's projectile at the source and sends it along direction at the pattern's
     /// speed, turned at random by up to Inaccuracy.x degrees sideways and Inaccuracy.y up or down.
+    /// Every component of the shot is told its trajectory (missiles and bees steer from it), a
+    /// plain hitbox flies it, and a beam starts at and follows the source.
     /// It lives for as long as it takes to cross its Range; a Range of 0 keeps its own Lifetime.
     /// </summary>
     public void Fire(Transform source, Vector3 direction, ShotPattern pattern)
     {
         Quaternion aim = Quaternion.LookRotation(direction) * Quaternion.Euler(Random.Range(-pattern.Inaccuracy.y, pattern.Inaccuracy.y), Random.Range(-pattern.Inaccuracy.x, pattern.Inaccuracy.x), 0);
         Damager projectile = Instantiate(pattern.Projectile, source.position, aim);
-        projectile.setTrajectory(aim * Vector3.forward * pattern.ProjectileSpeed);
+        Vector3 trajectory = aim * Vector3.forward * pattern.ProjectileSpeed;
+        projectile.SendMessage("setTrajectory", trajectory);
+        // A plain hitbox has no mover of its own (a missile's or bee's guidance is an ObjectBase
+        // beside it): a Rigidbody without gravity carries it, added if the shot has none.
+        if (projectile is DamageHitbox && !projectile.melee && projectile.GetComponent<ObjectBase>() == null)
+        {
+            Rigidbody body = projectile.GetComponent<Rigidbody>();
+            if (body == null)
+            {
+                body = projectile.gameObject.AddComponent<Rigidbody>();
+            }
+            body.isKinematic = false;
+            body.useGravity = false;
+            body.velocity = trajectory;
+        }
         projectile.setDamage(pattern.ProjectileDamage);
         projectile.SetSource(gameObject);
+        projectile.SetLocationSource(source);
         if (projectile.Range > 0)
         {
             projectile.setLifetime(projectile.Range / pattern.ProjectileSpeed);

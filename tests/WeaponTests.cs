@@ -487,4 +487,77 @@ public class WeaponTests
         EngineLoop.Run(0.06f);
         Assert.Empty(Shots(1));
     }
+
+    // A shot prefab parked out of the way: a trigger that hits targets.
+    static T Prefab<T>() where T : Damager
+    {
+        var g = new GameObject(typeof(T).Name);
+        g.transform.position = new Vector3(0, -500, 0);
+        g.AddComponent<SphereCollider>().isTrigger = true;
+        T d = g.AddComponent<T>();
+        d.damageLayers = 1 << TestScene.Targets;
+        return d;
+    }
+
+    static T Fired<T>() where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name.EndsWith("(Clone)"));
+
+    [Fact]
+    public void Fire_SendsAPlainShotFromItsMuzzleAlongTheAim_AndItHitsWhatItMeets()
+    {
+        TestScene.Scene();
+        Character e = Enemy(new Vector3(0, 0, 12));
+        var go = new GameObject("Gunner");
+        go.transform.position = new Vector3(0, 1, 0);
+        var ap = go.AddComponent<AttackPattern>();
+        ap.Attacks = new[] { Atk(go.transform, 3) };
+        ap.Attacks[0].ShotPatterns[0].Projectile = Prefab<DamageHitbox>();
+        EngineLoop.Step();
+        ap.Attack(Vector3.forward);
+        EngineLoop.Step();
+        EngineLoop.Run(0.5f);
+        TestScene.Near(new Vector3(0, 1, 5), Fired<DamageHitbox>().transform.position, 0.2f);   // 10 units a second
+        EngineLoop.Run(1);
+        Assert.Equal(7, e.HP.currentValue);
+    }
+
+    [Fact]
+    public void Fire_GivesMissilesAndBeesTheLaunchVector()
+    {
+        TestScene.Scene();
+        var w = new GameObject("Launcher").AddComponent<WeaponBase>();
+        w.transform.position = new Vector3(0, 1, 30);
+        DamageHitbox missile = Prefab<DamageHitbox>(), bee = Prefab<DamageHitbox>();
+        missile.gameObject.AddComponent<MissileGuidance>();
+        bee.gameObject.AddComponent<BeeGuidance>();
+        foreach (DamageHitbox shot in new[] { missile, bee })
+            w.Fire(w.transform, Vector3.back, new ShotPattern { Projectile = shot, ProjectileSpeed = 20 });
+        Assert.Equal(new Vector3(0, 0, -20), Fired<MissileGuidance>().movement);
+        Assert.Null(Fired<MissileGuidance>().GetComponent<Rigidbody>());      // it flies itself
+        Assert.Equal(new Vector3(0, 0, -20), Fired<BeeGuidance>().movement);
+    }
+
+    [Fact]
+    public void Fire_StartsABeamAtItsMuzzle_AndItFollowsTheMuzzleAsItTurns()
+    {
+        TestScene.Scene();
+        var w = new GameObject("Gunner").AddComponent<WeaponBase>();
+        Transform muzzle = new GameObject("Muzzle").transform;
+        muzzle.SetParent(w.transform);
+        muzzle.position = new Vector3(0, 1, 0);
+        DamageBeam beam = Prefab<DamageBeam>();
+        beam.gameObject.AddComponent<LineRenderer>();
+        beam.startSphere = new GameObject("Start").transform;
+        beam.endSphere = new GameObject("End").transform;
+        beam.startSphere.SetParent(beam.transform);
+        beam.endSphere.SetParent(beam.transform);
+        beam.Range = 20;
+        w.Fire(muzzle, Vector3.forward, new ShotPattern { Projectile = beam, ProjectileSpeed = 1 });
+        EngineLoop.Step();
+        DamageBeam fired = Fired<DamageBeam>();
+        Assert.Equal(muzzle.position, fired.GetComponent<LineRenderer>().GetPosition(0));
+        TestScene.Near(new Vector3(0, 1, 20), fired.endSphere.position);
+        w.transform.eulerAngles = new Vector3(0, 90, 0);
+        EngineLoop.Step();
+        TestScene.Near(new Vector3(20, 1, 0), fired.endSphere.position);
+    }
 }
