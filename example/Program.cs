@@ -39,7 +39,9 @@ public static class Program
         cam.AddComponent<AudioSource>();
         cam.AddComponent<MultiCamera>();
 
-        new GameObject("UI").AddComponent<GameUIController>();
+        GameUIController ui = new GameObject("UI").AddComponent<GameUIController>();
+        ui.LockTarget = new GameObject("Lock Marker").transform;
+        ui.LockTarget.gameObject.AddComponent<LockOnTargetEffects>();
         Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200), false, 8);
 
         GameObject player = new GameObject("Player");
@@ -48,6 +50,7 @@ public static class Program
         player.AddComponent<NavMeshAgent>().enabled = false;
         player.AddComponent<AudioSource>();
         player.AddComponent<Animator>();
+        player.AddComponent<LockOnTarget>();
         Player hero = (Player)Body(player.AddComponent<Player>(), new Vector3(0, 1, 0));
         hero.isPlayer = true;
         // MovementBase scales its push by the acceleration, so the player's top speed is

@@ -226,7 +226,7 @@ public class Character : ObjectBase {
         if(isBoss){
 			// The boss bar shows the current HP as a fraction of base HP, from 0 to 1.
 			BossHealthManager.SetBoss(HP.currentValue / HP.baseValue, DisplayName);
-            GameManager.InBossFight = true;
+            GameManager.InBossFight = HP.currentValue > 0;
         }
         // The agent is disabled so that during play only the CharacterController moves the
         // character. CutsceneUpdate does the reverse.

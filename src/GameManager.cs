@@ -29,11 +29,11 @@ public static class GameManager
     public static List<string> Achievements = new List<string>();
 
     /// <summary>
-    /// The game stands still while a menu is open.
+    /// The game stands still while a menu is open, in a cutscene and in dialogue.
     /// </summary>
     public static bool Paused()
     {
-        return InMenu;
+        return InMenu || InCutscene || InDialogue;
     }
 
     /// <summary>

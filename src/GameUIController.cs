@@ -18,4 +18,26 @@ public class GameUIController : MonoBehaviour
     {
         HoverText = text;
     }
+
+    void Update()
+    {
+        // The prompt shows only while the player touches something it can use: OnInteractCollide
+        // sets onInteractive and the text again every physics step.
+        if (!Player.instance.GetComponent<Character>().onInteractive)
+        {
+            HoverText = string.Empty;
+        }
+    }
+
+    void LateUpdate()
+    {
+        // The marker sits on the player's locked target and hides while nothing is locked.
+        LockOnTarget lockOn = Player.instance.GetComponent<LockOnTarget>();
+        bool locked = lockOn.targetting && lockOn.currentTarget != null;
+        LockTarget.gameObject.SetActive(locked);
+        if (locked)
+        {
+            LockTarget.position = lockOn.GetTargetCenter();
+        }
+    }
 }

@@ -18,6 +18,10 @@ public class GroundlerBehavior : AIController {
 
         // Starts hidden, so the first tick can only take the emergence branch.
         State = TriggerState.UNTRIGGERED;
+        // Hidden, so invulnerable until it first emerges.
+        ActionNode hidden = new SetInvulnerability(true, DamageSource);
+        hidden.Begin(this);
+        hidden.Run(this);
 
         Routine outerSel = new Routine(RoutineType.SELECTOR);  
         root.Add(outerSel);

@@ -15,6 +15,10 @@ public class TurretBehavior : AIController
 		
 		// Set while the tree is built, so every turret starts hidden and must be approached first.
 		State = TriggerState.UNTRIGGERED;
+		// Hidden, so invulnerable until it first emerges.
+		ActionNode hidden = new SetInvulnerability( true, DamageSource );
+		hidden.Begin( this );
+		hidden.Run( this );
 		
 		// A selector keyed on TriggerState, so only the branch for the current state runs: hidden,
 		// emerging, aiming, hiding.

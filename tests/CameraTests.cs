@@ -148,16 +148,29 @@ public class CameraTests
         Input.SetButton("LockOn", true);
         EngineLoop.Step();
         Assert.True(lockOn.targetting);
-        Assert.Equal(1, GameUIController.instance.LockTarget.GetComponent<LockOnTargetEffects>().Counter);
+        Transform marker = GameUIController.instance.LockTarget;
+        Assert.Equal(1, marker.GetComponent<LockOnTargetEffects>().Counter);
+        Assert.True(marker.gameObject.activeSelf && marker.position == right.transform.position);
         EngineLoop.Step();                                    // stick at rest allows a switch
         Input.SetAxis("Switch Horizontal", -1);
         EngineLoop.Step();
         Assert.Same(left.transform, lockOn.currentTarget);
+        Assert.Equal(left.transform.position, marker.position);
         Object.Destroy(left);
         EngineLoop.Step();
         Assert.Same(right.transform, lockOn.currentTarget);   // lost lock picks again
         right.transform.position = new Vector3(2, 30, 10);
         EngineLoop.Step();
         Assert.False(lockOn.targetting);
+        Assert.False(marker.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RunNGunLockOnModeWithNothingLockedStillPlacesTheCamera()
+    {
+        TestScene.Scene<RunNGunCamera>();
+        Cam.SendMessage("SetMode", CameraMode.LOCKON);
+        EngineLoop.Run(1);
+        TestScene.Near(new Vector3(0, 0, -18), Cam.transform.position, 0.1f);
     }
 }

@@ -210,8 +210,31 @@ public class CharacterTests
         Assert.Contains("BOSS", GameManager.Achievements);
         Assert.True(scene.activeSelf);
         EngineLoop.Run(1);
-        Assert.Same(level, music.clip);
         Assert.True(boss != null);
+        scene.SetActive(false);                             // the game, and the music, go on after the cutscene
+        EngineLoop.Run(1);
+        Assert.Same(level, music.clip);
+    }
+
+    [Fact]
+    public void KillingABossEndsTheFightAndReopensItsFlagDoor()
+    {
+        TestScene.Scene();
+        Character boss = TestScene.Enemy(new Vector3(0, 0, 5));
+        boss.isBoss = true;
+        FlagDoor door = new GameObject("Door").AddComponent<FlagDoor>();
+        door.gameObject.AddComponent<Animator>();
+        EngineLoop.Run(0.5f);
+        Assert.True(GameManager.InBossFight && !door.Opened);
+        var blast = new GameObject("Blast").AddComponent<DamageHitbox>();   // kills it inside a frame
+        blast.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        blast.transform.position = new Vector3(0, 1, 5);
+        blast.damageLayers = 1 << TestScene.Targets;
+        blast.Damage = 10;
+        EngineLoop.Run(0.5f);
+        Assert.True(boss == null);
+        Assert.False(GameManager.InBossFight);
+        Assert.True(door.Opened);
     }
 
     static GameObject Pit(Vector3 pos)
@@ -255,7 +278,6 @@ public class CharacterTests
     }
 
     class Lever : InteractiveObject { public Character user; public override void OnInteract(Character c) { user = c; } }
-    class Crate : MonoBehaviour { public Vector3 thrown; void MakeProjectile(Vector3 v) { thrown = v; } }
 
     [Fact]
     public void InteractUsesTouchedObjectAndThrowsHeldOneAtTheLockedTarget()
@@ -273,18 +295,25 @@ public class CharacterTests
         Assert.Same(p, lever.user);
         Assert.Equal("Pull", GameUIController.instance.HoverText);
 
-        Crate crate = new GameObject("Crate").AddComponent<Crate>();
-        p.SetHolding(crate.transform);
+        // A crate in reach is picked up, carried above the player and thrown ahead, then at the lock.
+        Object.Destroy(lever.gameObject);
+        HoldableObject crate = TestScene.Box(new Vector3(0, 0.5f, 1.5f), Vector3.one, 0).AddComponent<HoldableObject>();
+        Rigidbody body = crate.gameObject.AddComponent<Rigidbody>();
+        EngineLoop.Run(0.1f);
         Press("Interact");
-        Assert.Equal(new Vector3(0, 0, 200), crate.thrown);
-        Assert.Equal("Throw", p.Anim.CurrentState);
-        TestScene.Target(new Vector3(3, 1, 10));
-        Press("LockOn");
-        p.SetHolding(crate.transform);
+        Assert.True(p.IsHolding());
+        TestScene.Near(p.transform.position + new Vector3(0, 2.5f, 0), crate.transform.position);
         Press("Interact");
-        TestScene.Near(new Vector3(3, 1, 10).normalized * 200, crate.thrown);
-        TestScene.Near(new Vector3(0, 1, 1), crate.transform.position);
         Assert.False(p.IsHolding());
+        Assert.Equal("Throw", p.Anim.CurrentState);
+        Assert.True(body.velocity.z > 190 && crate.transform.position.z > 3);
+        body.velocity = Vector3.zero;
+        crate.transform.position = new Vector3(0, 0.5f, 1.5f);
+        TestScene.Target(new Vector3(3, 2.5f, 10));
+        Press("LockOn");
+        Press("Interact");
+        Press("Interact");
+        TestScene.Near(new Vector3(3, 0, 10).normalized * 200, body.velocity, 1);
     }
 
     [Fact]
@@ -313,7 +342,6 @@ public class CharacterTests
     {
         TestScene.Scene();
         Character npc = TestScene.Enemy(new Vector3(0, 0, 5));
-        npc.triggered = false;
         npc.FootstepSound = Clip("step");
         npc.FootstepRate = 0.25f;
         GameManager.InCutscene = true;

@@ -358,4 +358,17 @@ public class EnemyTests
         Assert.Equal(emerges, Played("Emerge") && Shots().Length > 0 && AimError(ai.GunObject) < 1);
         Assert.Equal(emerges ? TriggerState.TRIGGERED : TriggerState.UNTRIGGERED, ai.State);
     }
+
+    [Fact]
+    public void HiddenTurretAndGroundler_TakeNoDamageBeforeTheyFirstEmerge()
+    {
+        Enemy<TurretBehavior>(40);
+        EngineLoop.Step();
+        body.TakeDamage(1f);
+        Assert.Equal(10, body.HP.currentValue);
+        Enemy<GroundlerBehavior>(40);
+        EngineLoop.Step();
+        body.TakeDamage(1f);
+        Assert.Equal(10, body.HP.currentValue);
+    }
 }

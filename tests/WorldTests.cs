@@ -27,7 +27,6 @@ public class WorldTests
     static Player Scene()
     {
         Player p = TestScene.Scene();
-        new GameObject("HUD").AddComponent<GameUIController>();
         GameObject hitbox = Box(new Vector3(0, 1, 1), new Vector3(1, 1, 1), true);
         hitbox.layer = 2;
         hitbox.AddComponent<Rigidbody>().isKinematic = true;
@@ -473,10 +472,15 @@ public class WorldTests
         Assert.True(GameManager.InDialogue);
         Assert.Equal("Hello", h.CurrentText);
         Assert.True(g == null);
+        Vector3 at = p.transform.position;
+        Input.SetAxis("Move Vertical", 1);                  // the stick is ignored while the lines step
         Press(CreditsScreen.DialogueSelect);
         Assert.Equal("Bye", h.CurrentText);
+        Assert.Equal(at, p.transform.position);
         Press(CreditsScreen.DialogueSelect);
         Assert.False(GameManager.InDialogue);
+        EngineLoop.Step();
+        Assert.True(p.transform.position.z > at.z);
     }
 
     [Fact]
@@ -654,9 +658,12 @@ public class WorldTests
         sw.AddComponent<Animator>();
         FlagSwitch s = sw.AddComponent<FlagSwitch>();
         s.ActivateObject = Hidden("Lamp");
+        s.hoverText = "Flip";
         EngineLoop.Run(0.1f);
+        Assert.Equal("Flip", GameUIController.instance.HoverText);
         sw.transform.position = new Vector3(0, 1, 10);
         EngineLoop.Step();
+        Assert.Empty(GameUIController.instance.HoverText);     // the prompt goes with the contact
         Press("Interact");
         Assert.False(GameManager.GetGlobalFlag(s.flag));
         sw.transform.position = new Vector3(0, 1, 1.5f);
