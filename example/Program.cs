@@ -53,11 +53,6 @@ public static class Program
         player.AddComponent<LockOnTarget>();
         Player hero = (Player)Body(player.AddComponent<Player>(), new Vector3(0, 1, 0));
         hero.isPlayer = true;
-        // MovementBase scales its push by the acceleration, so the player's top speed is
-        // MOVE_MAX_SPEED x MOV_ACC: 8 units a second here.
-        hero.MOVE_MAX_SPEED = hero.AIR_MAX_SPEED = 0.8f;
-        hero.MOV_ACC = hero.AIR_ACC = 10;
-        hero.MOV_FRIC = hero.AIR_FRIC = 5;
         player.AddComponent<MovementBase>().JumpButton = "Jump";
         GameObject hitbox = Box("Interact Hitbox", new Vector3(0, 1, 1), new Vector3(2, 2, 2), true, 2);
         hitbox.AddComponent<Rigidbody>().isKinematic = true;

@@ -347,10 +347,6 @@ public class Character : ObjectBase {
 
 		bool wasAgainstWall = againstWall;
 
-		if(!wasAgainstWall && againstWall && !isGrounded){
-			SetVerticalSpeed(0);
-		}
-
 		// Move the character
 		if(Envelopes.Count > 0){
 			// The loop walks backwards so that RemoveAt does not skip the next envelope.
@@ -378,10 +374,15 @@ public class Character : ObjectBase {
 		Vector3 movement = CurrentMovement + transform.up*(-verticalSpeed)*Time.deltaTime;
 		controller.Move(movement);
 
+		// The move's wall hits set againstWall, so a first airborne wall contact shows after it.
+		if(!wasAgainstWall && againstWall && !isGrounded){
+			SetVerticalSpeed(0);
+		}
 
 
 
-		if(WalkMovement.magnitude > 0 || (agent.velocity.magnitude > 0 && agent.enabled)){
+
+		if(WalkMovement.magnitude > 0 || (agent != null && agent.velocity.magnitude > 0 && agent.enabled)){
 			if(isGrounded && !bypassFootsteps && FootstepTimer >= 0){
 				FootstepTimer -= Time.deltaTime;
 				if(FootstepTimer <= 0){
@@ -458,7 +459,7 @@ public class Character : ObjectBase {
 	public override void CutsceneUpdate(){
 		
         controller.enabled = false;
-		if(agent.velocity.magnitude > 0 && agent.enabled && !bypassFootsteps && FootstepTimer >= 0){
+		if(agent != null && agent.velocity.magnitude > 0 && agent.enabled && !bypassFootsteps && FootstepTimer >= 0){
 			FootstepTimer -= Time.deltaTime;
 			if(FootstepTimer <= 0){
 				AudioSource source = gameObject.GetComponent<AudioSource>();

@@ -108,6 +108,8 @@ public class MovementBase : MonoBehaviour
         }
 
         //GroundTimers
+        // A press that starts a ground or wall jump does not also spend the double jump.
+        bool jumpedThisFrame = false;
         if (p.GetButton(JumpButton) && ( controller.isGrounded || controller.CoyoteTimer > 0f || controller.JumpForceTimer > 0f))
         {
 
@@ -118,6 +120,7 @@ public class MovementBase : MonoBehaviour
                     // Clear coyote time so the same airborne window cannot start a second ground
                     // jump.
                     controller.CoyoteTimer = 0f;
+                    jumpedThisFrame = true;
                     if (!controller.variableJumpHeight)
                     {
                         // Negative vertical speed is upward throughout this method.
@@ -158,6 +161,7 @@ public class MovementBase : MonoBehaviour
                 // The wall jump pushes along the wall normal, then gets the same hold-to-extend
                 // boost as a ground jump.
                 controller.JumpForceTimer = controller.JUMP_FORCE_TIME;
+                jumpedThisFrame = true;
             }
         }
         if (p.GetButtonUp(JumpButton))
@@ -165,7 +169,7 @@ public class MovementBase : MonoBehaviour
             // Releasing jump ends the held boost, giving a shorter jump.
             controller.JumpForceTimer = 0f;
         }
-        if (p.GetButtonDown(JumpButton) && !controller.isGrounded && controller.CAN_DOUBLE_JUMP && !controller.doubleJumpUsed)
+        if (p.GetButtonDown(JumpButton) && !jumpedThisFrame && !controller.isGrounded && controller.CAN_DOUBLE_JUMP && !controller.doubleJumpUsed)
         {
             controller.verticalSpeed = -controller.doubleJumpForce;
             controller.doubleJumpUsed = true;
@@ -191,7 +195,7 @@ public class MovementBase : MonoBehaviour
         // Normalizing keeps diagonals no faster than straight moves, and any tilt past the dead
         // zone gives full acceleration. No input stays zero.
         newInput = newInput.normalized * controller.GetCurrentAcceleration();
-        controller.AddForce(newInput);
+        controller.AddForce(newInput.normalized);
 
         if (p.GetButtonDown(DashButton))
         {

@@ -85,10 +85,8 @@ public class SixDegreesOfFreedom : MovementBase
 
             if (Pitch)
             {
-                // This starts from rotationSpeed rather than pitchSpeed, so pitch picks up
-                // whatever yaw speed was built this frame before the clamp limits it.
                 controller.pitchSpeed = Mathf.Clamp(
-               controller.rotationSpeed + (controller.ROT_ACC * pitchInput),
+               controller.pitchSpeed + (controller.ROT_ACC * pitchInput),
                -controller.ROT_MAX_SPEED * Mathf.Abs(pitchInput),
                controller.ROT_MAX_SPEED * Mathf.Abs(pitchInput)
                );
@@ -96,9 +94,9 @@ public class SixDegreesOfFreedom : MovementBase
 
             if (Roll)
             {
-                // Roll also builds on rotationSpeed, and its clamp depends only on rollInput.
+                // Roll builds on rollSpeed, and its clamp depends only on rollInput.
                 controller.rollSpeed = Mathf.Clamp(
-                controller.rotationSpeed + (controller.ROT_ACC * rollInput),
+                controller.rollSpeed + (controller.ROT_ACC * rollInput),
                 -controller.ROT_MAX_SPEED * Mathf.Abs(rollInput),
                 controller.ROT_MAX_SPEED * Mathf.Abs(rollInput)
                 );

@@ -388,11 +388,13 @@ public class CharacterTests
     {
         Player p = TestScene.Scene();
         p.variableJumpHeight = false;
+        p.CAN_DOUBLE_JUMP = true;
         p.transform.position = new Vector3(0, 5, 0);
         for (int i = 0; i < framesInAir; i++) EngineLoop.Step();
         Input.SetButton("Jump", true);
         EngineLoop.Step();
         Assert.Equal(jumps, p.verticalSpeed == -p.JumpForce);
+        Assert.Equal(!jumps, p.doubleJumpUsed);   // a coyote jump does not also spend the double jump
     }
 
     [Fact]
@@ -420,9 +422,12 @@ public class CharacterTests
         Player p = TestScene.Scene();
         p.CoyoteTime = p.CoyoteTimer = 0;
         TestScene.Box(new Vector3(1.5f, 3, 0), new Vector3(1, 6, 4));
+        p.transform.position = new Vector3(0, 3, 0);
+        EngineLoop.Step();
         p.transform.position = new Vector3(0.55f, 3, 0);
         EngineLoop.Step();
         Assert.True(p.againstWall);
+        Assert.Equal(0, p.verticalSpeed);   // the first airborne touch stops the fall
         Input.SetButton("Jump", true);
         EngineLoop.Step();
         Assert.Equal(new Vector3(-40, 0, 0), p.WalkMovement);
@@ -443,9 +448,16 @@ public class CharacterTests
     public void StickWalksThePlayerAwayFromTheCamera()
     {
         Player p = TestScene.Scene();
+        p.agent = null;     // built without a NavMeshAgent: it stands, waits out a cutscene and walks
+        EngineLoop.Step();
+        GameManager.InCutscene = true;
+        EngineLoop.Step();
+        GameManager.InCutscene = false;
         Input.SetAxis("Move Vertical", 1);
         EngineLoop.Run(0.5f);
         Assert.True(p.transform.position.z > 1, "walked to " + p.transform.position);
+        EngineLoop.Run(1);
+        Assert.True(p.WalkMovement.magnitude <= p.MOVE_MAX_SPEED, "top speed " + p.WalkMovement.magnitude);
     }
 
     static T Scheme<T>(Player p) where T : MovementBase
@@ -489,6 +501,14 @@ public class CharacterTests
         Input.SetAxis("Roll", 0);
         EngineLoop.Run(1);
         Assert.True(p.transform.position.y > 12);
+        // Pitch and roll each build on their own speed, not the yaw's.
+        Input.SetAxis("Aim Horizontal", 1);
+        Input.SetAxis("Mouse Y", 1);
+        Input.SetAxis("Roll", 1);
+        EngineLoop.Step();
+        EngineLoop.Step();
+        Assert.Equal(10, p.pitchSpeed);
+        Assert.Equal(10, p.rollSpeed);
     }
 
     // Faults in the rules these rest on.
