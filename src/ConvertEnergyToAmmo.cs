@@ -24,6 +24,7 @@ public class ConvertEnergyToAmmo: MonoBehaviour
     public AudioClip ChargeSound;
 
     public float ChargeTimer = 0.2f;
+    float ChargeTime;
     public float ConversionRate = 0.5f;
 
     public float MinEnergy = 30;
@@ -47,6 +48,7 @@ public class ConvertEnergyToAmmo: MonoBehaviour
             Destroy(this);
         }
         anim = GetComponentInChildren<Animator>();
+        ChargeTime = ChargeTimer;
     }
 	
 	// Update is called once per frame
@@ -94,7 +96,7 @@ public class ConvertEnergyToAmmo: MonoBehaviour
         {
             anim.SetBool("Charging", false);
             // Restarts the wind-up so each new press waits again.
-            ChargeTimer = 0.2f;
+            ChargeTimer = ChargeTime;
         }
 	}
 }

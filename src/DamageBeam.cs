@@ -55,8 +55,8 @@ public class DamageBeam : Damager
                 WOCounter -= 1;
             }
 
-            // Width swings by up to one unit around the default.
-            LineWidth = DefaultWidth + Mathf.Sin(WOCounter * WidthOscilationMag * Mathf.PI * 2);
+            // Width swings by up to WidthOscilationMag around the default, one swing per counter cycle.
+            LineWidth = DefaultWidth + WidthOscilationMag * Mathf.Sin(WOCounter * Mathf.PI * 2);
 
             RaycastHit result = new RaycastHit();
             Physics.Raycast(locationSource.transform.position, locationSource.transform.forward, out result, Range, damageLayers.value);

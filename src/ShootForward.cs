@@ -75,7 +75,7 @@ public class ShootForward : MonoBehaviour {
 			if (p.GetAxis(ShootButton2) > 0.5f){
 				RecentlyShot = 0;
 				gameObject.GetComponent<Gun>().Attack(transform.forward,1);
-				PreviousHold = Input.GetAxis(ShootButton2);
+				PreviousHold = p.GetAxis(ShootButton2);
 			}
 
 			// Releases once the axis falls 0.25 under the recorded hold, e.g. from 1 it releases

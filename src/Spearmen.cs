@@ -74,8 +74,8 @@ public class Spearmen : AIController
         innerRoutine.Add(attackIterator);
 
         attackIterator.Add(new WaitUntilStopped());
-        attackIterator.Add(new SetAnimation(.3f, "SpearTelegraph"));
-        attackIterator.Add(new SetAnimation(.01f, "SpearAttack"));
+        attackIterator.Add(new SetAnimation(.3f, AttackTelegraphAnim));
+        attackIterator.Add(new SetAnimation(.01f, AttackAnim));
         Routine chargeThing = new Routine(RoutineType.PARALELL);
         // The TimerCondition on chargeThing ties the rush to ChargeTime, 1 second by default,
         // while the forward move inside it is given a large Vector2(0, 100) input.

@@ -270,9 +270,11 @@ public class EnemyTests
     public void Spearmen_TriggersOnSight_PositionsThenLunges()
     {
         var ai = Enemy<Spearmen>(15);
+        ai.AttackTelegraphAnim = "Aim";
+        ai.AttackAnim = "Thrust";
         EngineLoop.Run(3.5f);
         Assert.Equal(TriggerState.TRIGGERED, ai.State);
-        Assert.True(Played("SpearTelegraph") && Played("SpearAttack") && Played("Idle"));
+        Assert.True(Played("Aim") && Played("Thrust") && Played("Idle"));
         Assert.Contains("Charge and turn", Debug.Messages);
     }
 

@@ -215,19 +215,20 @@ public class WeaponTests
         var c = p.gameObject.AddComponent<ConvertEnergyToAmmo>();
         c.ChargeButton = "Charge";
         c.ChargeSound = new AudioClip();
+        c.ChargeTimer = 0.3f;                   // the wind-up as set
         EngineLoop.Step();
         float energy = p.Energy.currentValue;
         Input.SetButton("Charge", true);
         EngineLoop.Run(0.2f);
         Assert.Equal(0, c.EnergyResevoir);      // still winding up
-        EngineLoop.Run(1.1f);
+        EngineLoop.Run(1.2f);
         Assert.Equal(2, inv.Ammo[(int)AMMOTYPE.PISTOL]);
         Assert.Equal(energy - 1, p.Energy.currentValue, 3);
         Assert.True(p.FreezeTime > 0);
         Assert.True(p.GetComponentInChildren<Animator>().GetBool("Charging"));
         Input.SetButton("Charge", false);
         EngineLoop.Step();
-        Assert.Equal(0.2f, c.ChargeTimer);
+        Assert.Equal(0.3f, c.ChargeTimer);
     }
 
     [Fact]
@@ -360,6 +361,20 @@ public class WeaponTests
         Assert.Equal(4, e.HP.currentValue);     // then one hit a frame
         Assert.Equal(1, line.startWidth, 3);
         Assert.True(Near(new Vector3(0, 1, 7.5f), b.endSphere.position));
+        b.WidthOscilationMag = 0.5f;            // the width swings smoothly half a unit either way
+        b.WidthOscilationRate = 1;
+        float min = 9, max = 0, jump = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            float before = line.startWidth;
+            EngineLoop.Step();
+            min = Mathf.Min(min, line.startWidth);
+            max = Mathf.Max(max, line.startWidth);
+            jump = Mathf.Max(jump, Mathf.Abs(line.startWidth - before));
+        }
+        Assert.Equal(0.5f, min, 2);
+        Assert.Equal(1.5f, max, 2);
+        Assert.True(jump < 0.1f);
         GameManager.InMenu = true;
         EngineLoop.Step();
         Assert.False(line.enabled);
@@ -396,7 +411,11 @@ public class WeaponTests
     {
         TestScene.Scene();
         BeeGuidance ahead = Bee(new Vector3(0, 1, 20)), behind = Bee(new Vector3(0, 1, -10));
-        EngineLoop.Run(0.6f);
+        BeeGuidance sideways = Bee(new Vector3(0, 1, 30));
+        sideways.setTrajectory(new Vector3(5, 0, 0));
+        EngineLoop.Run(0.2f);
+        Assert.True(Near(new Vector3(0, 0, -1), sideways.transform.right));   // loops about its own right axis
+        EngineLoop.Run(0.4f);
         Assert.InRange(ahead.loopTimer, -4f, -1f);      // chasing, after a 0.5 s loop
         Assert.True(Near(new Vector3(0, 1, -7), behind.transform.position));
     }
