@@ -19,19 +19,20 @@ public class BossGate : InteractiveObject
     {
         base.Update();
         // A null or deactivated Target counts as defeated, so a gate with no Target assigned stays
-        // open.
+        // open. Its collider tells whether it is shut, so each sound plays once, as the gate moves.
+        bool shut = base.gameObject.GetComponent<UnityEngine.Collider>().enabled;
         if (this.Target == null || !this.Target.gameObject.activeInHierarchy || this.Target.State == AIController.STATE.DYING)
         {
             base.gameObject.GetComponent<UnityEngine.Collider>().enabled = false;
             base.gameObject.GetComponentInChildren<UnityEngine.Animator>().Play(this.OpenAnimation);
-            this.GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.OpenSound);
+            if (shut) this.GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.OpenSound);
             base.gameObject.GetComponentInChildren<UnityEngine.Animator>().Play(this.OpenAnimation);
         }
         else if (this.Target.State != AIController.STATE.DYING)
         {
             base.gameObject.GetComponent<UnityEngine.Collider>().enabled = true;
             base.gameObject.GetComponentInChildren<UnityEngine.Animator>().Play(this.CloseAnimation);
-            this.GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.OpenSound);
+            if (!shut) this.GetComponent<UnityEngine.AudioSource>().PlayOneShot(this.CloseSound);
             base.gameObject.GetComponentInChildren<UnityEngine.Animator>().Play(this.CloseAnimation);
         }
     }
@@ -40,4 +41,5 @@ public class BossGate : InteractiveObject
     public string OpenAnimation = "Open";
     public string CloseAnimation = "Close";
     public UnityEngine.AudioClip OpenSound;
+    public UnityEngine.AudioClip CloseSound;
 }

@@ -59,9 +59,9 @@ public class ElevatorOperation : InteractiveObject
                     DoorTimer -= Time.deltaTime;
 
                     // The factor DoorTimer*2 goes from 1 to 0, and Lerp clamps it. The doors move
-                    // from 3 units out back to their start.
-                    LeftDoor.transform.position = Vector3.Lerp(LeftDoorStart, LeftDoorStart + LeftDoor.right * 3, (DoorTimer * 2f));
-                    RightDoor.transform.position = Vector3.Lerp(RightDoorStart, RightDoorStart - RightDoor.right * 3, (DoorTimer * 2f));
+                    // from fully open, 6 units out, back to their start.
+                    LeftDoor.transform.position = Vector3.Lerp(LeftDoorStart, LeftDoorStart + LeftDoor.right * 6, (DoorTimer * 2f));
+                    RightDoor.transform.position = Vector3.Lerp(RightDoorStart, RightDoorStart - RightDoor.right * 6, (DoorTimer * 2f));
 
                     if (DoorTimer <= 0f)
                     {

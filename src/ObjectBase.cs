@@ -58,7 +58,7 @@ public class ObjectBase : MonoBehaviour {
 
     /// <summary>
     /// Beyond 200 units the object skips everything below, so its invincibility and freeze timers
-    /// stop counting down. Its visual is hidden past 500 units and shown again between 200 and 500.
+    /// stop counting down. Its visual is hidden past 500 units and shown again within 500.
     /// </summary>
     public virtual void Update() {
         float distToPlayer = Vector3.Distance(transform.position, Player.instance.transform.position);
@@ -94,6 +94,10 @@ public class ObjectBase : MonoBehaviour {
             if (feedbackEffects != null)
             {
                 feedbackEffects.enabled = true;    
+            }
+            if (VisualObject != null)
+            {
+                VisualObject.gameObject.SetActive(true);
             }
         }
         // Behaviour and the invincibility countdown run only when the game is unpaused and the

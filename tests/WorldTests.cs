@@ -238,15 +238,26 @@ public class WorldTests
         gate.AddComponent<Animator>();
         gate.AddComponent<AudioSource>();
         Persistant(gate, 8);
-        gate.AddComponent<BossGate>().Target = brain;
+        BossGate bossGate = gate.AddComponent<BossGate>();
+        bossGate.Target = brain;
+        bossGate.OpenSound = AudioClip.Create("open", 1, 1, 1, false);
+        bossGate.CloseSound = AudioClip.Create("close", 1, 1, 1, false);
+        var played = gate.GetComponent<AudioSource>().PlayedClips;
         EngineLoop.Step();
         Assert.True(gate.GetComponent<Collider>().enabled);
         Assert.Equal("Close", Anim(gate));
+        Assert.Empty(played);                   // shut from the start: no sound
 
         Object.Destroy(boss);
-        EngineLoop.Step();
+        EngineLoop.Run(0.1f);
         Assert.False(gate.GetComponent<Collider>().enabled);
         Assert.Equal("Open", Anim(gate));
+        Assert.Equal(new[] { bossGate.OpenSound }, played);
+
+        bossGate.Target = new GameObject("Next Boss").AddComponent<AIController>();
+        EngineLoop.Run(0.1f);
+        Assert.True(gate.GetComponent<Collider>().enabled);
+        Assert.Equal(new[] { bossGate.OpenSound, bossGate.CloseSound }, played);
     }
 
     static ButtonActivatedPlatform Platform(int id)
@@ -309,11 +320,23 @@ public class WorldTests
 
         MoveTo(p, new Vector3(0, 0, 20));
         Assert.Equal(ElevatorState.CLOSING, e.State);
+        Assert.InRange(e.LeftDoor.position.x, 5.5f, 6f);   // closing starts from fully open
         Assert.False(inside.activeSelf);
         EngineLoop.Run(0.5f);
         Assert.Equal(ElevatorState.CLOSED, e.State);
         Assert.Equal(50f, p.transform.position.x, 2);
         Assert.InRange(p.transform.position.y, 19.5f, 20f);
+    }
+
+    [Fact]
+    public void FarObject_HidesPast500_AndShowsAgainWhenThePlayerArrivesAtOnce()
+    {
+        Player p = Scene();
+        Character far = TestScene.Enemy(new Vector3(0, 0, 700));
+        EngineLoop.Step();
+        Assert.False(far.VisualObject.gameObject.activeSelf);
+        MoveTo(p, new Vector3(0, 0, 650));      // a respawn or teleport: straight to within 200
+        Assert.True(far.VisualObject.gameObject.activeSelf);
     }
 
     [Fact]
