@@ -245,9 +245,9 @@ public class LockOnTarget : MonoBehaviour {
                     }
                     else
                     {
-                        // Unlike PickTarget, the smallest dot wins, so the switch goes to the
-                        // target in that quadrant farthest from the view centre.
-                        if (Angle < currentDist) //use angle, since that's what the direction stick/inputs control
+                        // As in PickTarget, the largest dot wins, so the switch goes to the
+                        // target in that quadrant nearest the view centre.
+                        if (Angle > currentDist) //use angle, since that's what the direction stick/inputs control
                         {
                             bestTarget = h.transform; currentDist = Angle;
                         }

@@ -125,7 +125,7 @@ public class MultiCamera : CameraBase
             {
                 DeathPosition = transform.position - transform.up * 4;
                 Vector3 temp = transform.eulerAngles;
-                transform.Rotate(transform.forward, 90);
+                transform.Rotate(Vector3.forward, 90);
                 DeathRotation = transform.rotation;
                 transform.eulerAngles = temp;
                 DeathCounter += Time.unscaledDeltaTime;

@@ -124,7 +124,7 @@ public class RunNGunCamera : CameraBase {
         // Saved before offsets and zoom so the next frame starts from the plain orbit point.
         CameraCenter = transform.position;
         CalculateZoom(c);
-        transform.position += offset.x * transform.right * -(transform.position.x - Target.position.x) + offset.y * transform.up + transform.forward * (movementZoom);
+        transform.position += offset.x * transform.right + offset.y * transform.up + transform.forward * (movementZoom);
         if (SnapInFrontOfObjects)
         {
             RaycastHit r = new RaycastHit();

@@ -19,8 +19,8 @@ public class TransparencyManager : MonoBehaviour
     }
     public void SetTransparency(float i)
     {
-        // Alpha is set to 0.5 whatever i is.
+        // Alpha is set to i, keeping rgb.
         gameObject.GetComponent<Renderer>().material.color = new Color(gameObject.GetComponent<Renderer>().material.color.r,
-               gameObject.GetComponent<Renderer>().material.color.g, gameObject.GetComponent<Renderer>().material.color.b, 0.5f);
+               gameObject.GetComponent<Renderer>().material.color.g, gameObject.GetComponent<Renderer>().material.color.b, i);
     }
 }

@@ -79,11 +79,13 @@ public class CameraTests
     public void DeathCameraDropsAndRollsWhileThePlayerFalls()
     {
         Player p = TestScene.Scene();
-        Vector3 start = Cam.transform.position;
+        Cam.transform.eulerAngles = new Vector3(20, 30, 0);     // pitched and yawed
+        Vector3 start = Cam.transform.position, forward = Cam.transform.forward, up = Cam.transform.up;
         p.Falling = true;
         EngineLoop.Run(1.1f);
-        TestScene.Near(start - new Vector3(0, 4, 0), Cam.transform.position);
+        TestScene.Near(start - up * 4, Cam.transform.position);
         Assert.Equal(90, Cam.transform.eulerAngles.z, 0);
+        TestScene.Near(forward, Cam.transform.forward);         // rolled about its own view axis
     }
 
     [Fact]
@@ -142,6 +144,7 @@ public class CameraTests
         Player p = TestScene.Scene();
         LockOnTarget lockOn = p.GetComponent<LockOnTarget>();
         GameObject left = TestScene.Target(new Vector3(-4, 1, 10)), right = TestScene.Target(new Vector3(2, 1, 10));
+        TestScene.Target(new Vector3(-9, 1, 10));             // farther that way: the switch passes it over
         EngineLoop.Step();
         Assert.True(lockOn.hovering);
         Assert.Same(right.transform, lockOn.hoverTarget);
@@ -163,6 +166,17 @@ public class CameraTests
         EngineLoop.Step();
         Assert.False(lockOn.targetting);
         Assert.False(marker.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RunNGunShoulderKeepsItsSideOffsetWhereverThePlayerFaces()
+    {
+        Player p = TestScene.Scene<RunNGunCamera>();
+        Cam.SendMessage("SetMode", CameraMode.SHOULDER);
+        Cam.offset = new Vector3(1, 0, 0);
+        p.transform.eulerAngles = new Vector3(0, 90, 0);
+        EngineLoop.Run(1);
+        Assert.Equal(-1, Cam.transform.position.z, 2);   // one unit to its right, which is -z
     }
 
     [Fact]

@@ -390,7 +390,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void TransparencyManager_HalfAlphaLastsOneFrame()
+    public void TransparencyManager_AskedAlphaLastsOneFrame()
     {
         Scene();
         GameObject g = new GameObject("Glass");
@@ -398,7 +398,7 @@ public class WorldTests
         TransparencyManager t = g.AddComponent<TransparencyManager>();
         EngineLoop.Step();
         t.SetTransparency(0.1f);
-        Assert.Equal(new Color(1, 0, 0, 0.5f), g.GetComponent<Renderer>().material.color);
+        Assert.Equal(new Color(1, 0, 0, 0.1f), g.GetComponent<Renderer>().material.color);
         EngineLoop.Step();
         Assert.Equal(new Color(1, 0, 0, 1), g.GetComponent<Renderer>().material.color);
     }
