@@ -49,8 +49,8 @@ public class BeeGuidance : ObjectBase
                     currentUp = transform.up + transform.forward;
                 }
 
-                // Pitches 190 degrees per second around its right axis to draw the loop.
-                transform.rotation = transform.rotation * Quaternion.AngleAxis(190 * Time.deltaTime, Vector3.right);
+                // Pitches nose-up 190 degrees per second around its own right axis to draw the loop.
+                transform.rotation = transform.rotation * Quaternion.AngleAxis(-190 * Time.deltaTime, Vector3.right);
 
                 // Keeps at least 10 units of speed during the loop.
                 movement = transform.forward * Mathf.Max(10, movement.magnitude - FRIC * Time.deltaTime);

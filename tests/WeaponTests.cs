@@ -413,8 +413,11 @@ public class WeaponTests
         BeeGuidance ahead = Bee(new Vector3(0, 1, 20)), behind = Bee(new Vector3(0, 1, -10));
         BeeGuidance sideways = Bee(new Vector3(0, 1, 30));
         sideways.setTrajectory(new Vector3(5, 0, 0));
+        BeeGuidance toward = Bee(new Vector3(0, 1, 40));
+        toward.setTrajectory(new Vector3(0, 0, -5));
         EngineLoop.Run(0.2f);
         Assert.True(Near(new Vector3(0, 0, -1), sideways.transform.right));   // loops about its own right axis
+        Assert.True(toward.movement.y > 0 && toward.transform.position.y > 1);   // nose-up
         EngineLoop.Run(0.4f);
         Assert.InRange(ahead.loopTimer, -4f, -1f);      // chasing, after a 0.5 s loop
         Assert.True(Near(new Vector3(0, 1, -7), behind.transform.position));
