@@ -198,9 +198,6 @@ public class MultiCamera : CameraBase
 
         Character character = Target.GetComponent<Character>();
 
-        Quaternion oldRo = transform.rotation;
-        Vector3 oldPo = transform.position;
-
         // Store old pitch for comparison
         float oldPitch = transform.eulerAngles.x;
 
@@ -208,23 +205,23 @@ public class MultiCamera : CameraBase
 
         // Yaw comes from the target and pitch from the previous frame.
         transform.eulerAngles = new Vector3(UnmodifiedRotation.x, Target.rotation.eulerAngles.y, UnmodifiedRotation.z);
-        Vector3 RRR = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
+        Vector3 angles = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
         float sideC = p.GetAxis(horizontalAxis) * sweepSpeed * Time.deltaTime;
         float verticC = p.GetAxis(verticalAxis) * sweepSpeed * Time.deltaTime;
 
         // eulerAngles.x is 0..360. Wrapping makes 350 into -10 so the clamp against pitchMin and
         // pitchMax works.
-        if (RRR.x > 180)
+        if (angles.x > 180)
         {
-            RRR.x -= 360;
+            angles.x -= 360;
         }
 
-        pitch = Mathf.Clamp(RRR.x + verticC, pitchMin, pitchMax);
-        RRR.x = pitch;
+        pitch = Mathf.Clamp(angles.x + verticC, pitchMin, pitchMax);
+        angles.x = pitch;
 
 
-        RRR.y += sideC;
-        transform.eulerAngles = RRR;
+        angles.y += sideC;
+        transform.eulerAngles = angles;
     }
 
     public void BehindTheShoulder()
@@ -252,21 +249,21 @@ public class MultiCamera : CameraBase
         // input changes the angles.
         transform.position = GetCenter(Target) + transform.forward * -FollowDistance;
 
-        Vector3 R = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
+        Vector3 angles = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
         float sideC = p.GetAxis(horizontalAxis) * sweepSpeed * Time.deltaTime;
         float verticC = p.GetAxis(verticalAxis) * sweepSpeed * Time.deltaTime;
 
-        if (R.x > 180)
+        if (angles.x > 180)
         {
-            R.x -= 360;
+            angles.x -= 360;
         }
 
-        pitch = Mathf.Clamp(R.x + verticC, pitchMin, pitchMax);
-        R.x = pitch;
+        pitch = Mathf.Clamp(angles.x + verticC, pitchMin, pitchMax);
+        angles.x = pitch;
 
 
-        R.y += sideC;
-        transform.eulerAngles = R;
+        angles.y += sideC;
+        transform.eulerAngles = angles;
 
 
         transform.position = GetCenter(Target) + transform.forward * -FollowDistance;
@@ -328,9 +325,9 @@ public class MultiCamera : CameraBase
             transform.LookAt(Target, new Vector3(0, 1, 0));
         }
 
-        Vector3 R = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
+        Vector3 angles = new Vector3(oldPitch, transform.eulerAngles.y, transform.eulerAngles.z);
 
-        transform.eulerAngles = R;
+        transform.eulerAngles = angles;
         // Walk direction measured along camera forward and right. A zero WalkMovement normalizes
         // to zero and gives 0 for both.
         float dotZ = Vector3.Dot(character.WalkMovement.normalized, transform.forward);
@@ -350,7 +347,7 @@ public class MultiCamera : CameraBase
         Quaternion temp = transform.rotation;
         transform.rotation = Quaternion.Slerp(oldR, temp, AngleDampening * AngleTimer * Time.deltaTime);
 
-        transform.eulerAngles = R;
+        transform.eulerAngles = angles;
 
         CameraCenter = transform.position;
 
@@ -373,28 +370,28 @@ public class MultiCamera : CameraBase
 
         transform.position = Vector3.Lerp(oldP, transform.position, MovementDampening * Time.deltaTime);
 
-        R = transform.eulerAngles;
+        angles = transform.eulerAngles;
 
-        if (R.x > 180)
+        if (angles.x > 180)
         {
-            R.x -= 360;
+            angles.x -= 360;
         }
-        Vector3 oldRoatio = R;
+        Vector3 oldAngles = angles;
         float sideC = p.GetAxis(horizontalAxis) * sweepSpeed * Time.deltaTime;
         float verticC = p.GetAxis(verticalAxis) * sweepSpeed * Time.deltaTime;
 
-        pitch = Mathf.Clamp(R.x + verticC, pitchMin, pitchMax);
-        R.x = pitch;
+        pitch = Mathf.Clamp(angles.x + verticC, pitchMin, pitchMax);
+        angles.x = pitch;
 
 
-        R.y += sideC;
+        angles.y += sideC;
 
 
-        // e2.x is the pitch change after clamping, so orbiting stays within the pitch bounds.
-        Vector3 e2 = R - oldRoatio;
+        // angleChange.x is the pitch change after clamping, so orbiting stays within the pitch bounds.
+        Vector3 angleChange = angles - oldAngles;
         // Stick input orbits around the target's center instead of turning the camera in place.
         transform.RotateAround(GetCenter(Target), transform.up, sideC);
-        transform.RotateAround(GetCenter(Target), transform.right, e2.x);
+        transform.RotateAround(GetCenter(Target), transform.right, angleChange.x);
 
 
         // Orbiting about local axes can introduce roll, which is zeroed here.
@@ -416,10 +413,10 @@ public class MultiCamera : CameraBase
     public Vector3 GetCenter(Transform t)
     {
         Vector3 pos = t.transform.position;
-        Character C = t.GetComponent<Character>();
-        if (C != null)
+        Character character = t.GetComponent<Character>();
+        if (character != null)
         {
-            pos += C.CenterOffset;
+            pos += character.CenterOffset;
         }
         return pos;
     }
@@ -428,7 +425,6 @@ public class MultiCamera : CameraBase
     {
 
 
-        Character character = Target.GetComponent<Character>();
         LockOnTarget target = Target.GetComponent<LockOnTarget>();
 
         // Store these two off before recalculating them
@@ -464,9 +460,6 @@ public class MultiCamera : CameraBase
 
         Quaternion temp = transform.rotation;
         transform.rotation = Quaternion.Slerp(oldRo, temp, AngleDampening * AngleTimer * Time.deltaTime);
-
-        RaycastHit hit2 = new RaycastHit();
-        RaycastHit hit3 = new RaycastHit();
 
         transform.position = Vector3.Lerp(oldPo, transform.position, MovementDampening * AngleTimer * Time.deltaTime);
 

@@ -147,7 +147,6 @@ public class RunNGunCamera : CameraBase {
     /// </summary>
     public void Follow()
     {
-        Quaternion previousRotation = transform.rotation;
         transform.position = CameraCenter;
         float r = transform.eulerAngles.x;
         if (Follow_restrictMovement)
@@ -182,7 +181,6 @@ public class RunNGunCamera : CameraBase {
         CameraCenter = transform.position;
 
         transform.LookAt(Target);
-        Quaternion lookatRotation = transform.rotation;
 
         float moveMod;
 

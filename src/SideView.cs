@@ -21,7 +21,6 @@ public class SideView : CameraBase
     public float collisionZoom;
     public Vector3 aimLocation;
     public override void Update () {
-        Character c = Target.GetComponent<Character>();
         if (followPlayerRotation)
         {
             transform.eulerAngles = new Vector3(transform.eulerAngles.x, Target.rotation.eulerAngles.y, transform.eulerAngles.z);
