@@ -206,7 +206,7 @@ public class Character : ObjectBase {
             Camera.main.GetComponent<CameraBase>().ChangeMusic(FightMusic, 1);
         }
         if(Respawn && Spawner != null){
-            Transform spawnerObject = Instantiate(Spawner, transform.position, Quaternion.identity) as Transform;
+            Transform spawnerObject = Instantiate(Spawner, transform.position, Quaternion.identity);
             spawnerObject.SendMessage("SetSource", transform);
         }
         
@@ -292,13 +292,13 @@ public class Character : ObjectBase {
 	/// Sums Amounts, so it returns 0 when no effect of this type is active.
 	/// </summary>
 	public float GetStatusEffectAdditive(EffectType effect){
-		float mult = 0;
+		float sum = 0;
 		foreach(StatusEffect i in StatusEffects){
 			if(i.type == effect){
-				mult += i.Amount;
+				sum += i.Amount;
 			}
 		}
-		return mult;
+		return sum;
 	}
 
 
@@ -794,7 +794,6 @@ public class Character : ObjectBase {
 		if(!InAction){
 			Vector3 acceleration = force.normalized * GetCurrentAcceleration();
 			float maxSpeed = GetCurrentMaxSpeed() * force.magnitude;
-			float oldMag = WalkMovement.magnitude;
 			// The cap is the larger of (max speed × input strength) and the current speed. Input
 			// cannot accelerate past the cap, but a faster existing speed is not clipped and
 			// friction brings it down. For example, max 10 with input 0.5 gives a cap of 5.
@@ -1075,7 +1074,6 @@ public class Character : ObjectBase {
 	public Vector3 DetermineShootingDirection(Vector3 source){
 		
 		Vector3 shootingDirection = transform.forward;
-		WeaponBase weapon = gameObject.GetComponent<WeaponBase>();
 
 
 		// A hard lock takes precedence over a soft target, and the camera aim is the last resort.

@@ -195,8 +195,7 @@ public class ObjectBase : MonoBehaviour {
     public virtual float GetDamageReductionRate()
     {
         //should be overridden by child calsses
-        float time = 1f;
-        return time;
+        return 1f;
     }
 
     /// <summary>

@@ -52,7 +52,6 @@ public class TankControls : MovementBase
                 // Both angles are read from the same rotation in the same frame.
                 Vector3 startRot = (this.transform.rotation).eulerAngles;  // WYSIWYG euler angles
 
-                AutoTarget target = gameObject.GetComponent<AutoTarget>();
                 Vector3 endRot = (this.transform.rotation).eulerAngles;
 
                 // Lerp with a factor of 10 extrapolates past the end point, but startRot equals
