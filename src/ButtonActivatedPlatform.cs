@@ -21,10 +21,10 @@ public class ButtonActivatedPlatform : MovingPlatform
     {
         if (this.Moving && !this.ReachedDestination)
         {
-            Vector3 vector = this.wp.WaypointPositions[this.WaypointIndex] - this.transform.position;
+            Vector3 toWaypoint = this.wp.WaypointPositions[this.WaypointIndex] - this.transform.position;
             // Stops when the remaining distance fits in one frame's step, e.g. 0.1 at Speed 5 and
             // deltaTime 0.02. That final frame applies the previous CurrentMovement.
-            if (vector.magnitude <= (float)this.Speed * Time.deltaTime)
+            if (toWaypoint.magnitude <= this.Speed * Time.deltaTime)
             {
                 if (this.WaypointIndex == 1)
                 {
@@ -38,10 +38,9 @@ public class ButtonActivatedPlatform : MovingPlatform
             }
             else
             {
-                this.CurrentMovement = vector.normalized * (float)this.Speed * Time.deltaTime;
+                this.CurrentMovement = toWaypoint.normalized * this.Speed * Time.deltaTime;
             }
-            Transform transform = this.transform;
-            transform.position += this.CurrentMovement;
+            this.transform.position += this.CurrentMovement;
         }
     }
 

@@ -146,9 +146,9 @@ public class FlagDoor : InteractiveObject
         // the door shut.
         if (result)
         {
-            foreach (GlobalFlag flag2 in this.DeactivateFlags)
+            foreach (GlobalFlag flag in this.DeactivateFlags)
             {
-                if (GameManager.GetGlobalFlag(flag2))
+                if (GameManager.GetGlobalFlag(flag))
                 {
                     result = false;
                 }

@@ -27,9 +27,9 @@ public class Spawner : MonoBehaviour
             if (timer <= 0)
             {
                 timer = Rate;
-                Transform n = Instantiate(Enemy, transform.position, Quaternion.identity);
-                n.SendMessage("SetMovementPercentage", transform.forward*SpeedPercentage);
-                n.LookAt(transform.position + transform.forward);
+                Transform spawned = Instantiate(Enemy, transform.position, Quaternion.identity);
+                spawned.SendMessage("SetMovementPercentage", transform.forward*SpeedPercentage);
+                spawned.LookAt(transform.position + transform.forward);
                 Count--;
 
             }
