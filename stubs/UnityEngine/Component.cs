@@ -82,6 +82,11 @@ namespace UnityEngine
                 }
         }
 
+        // A class with no parameterless constructor is made with its fields zeroed (e.g. ObjectBase.HP).
+        internal static object NewInstance(Type t) =>
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
         static object Make(Type t, HashSet<Type> seen)
         {
             if (t == typeof(string)) return "";
@@ -89,9 +94,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             if (!t.IsClass || t.IsAbstract || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
                 || !t.IsDefined(typeof(SerializableAttribute), false) || seen.Contains(t)) return null;
-            // A class with no parameterless constructor is made with its fields zeroed (e.g. ObjectBase.HP).
-            object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            object o = NewInstance(t);
             seen.Add(t);
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType) FillFields(o, bt, seen);
             seen.Remove(t);

@@ -139,8 +139,7 @@ namespace UnityEngine
             if (v is ICollection && t.Namespace == "System.Collections.Generic") return map[v] = Activator.CreateInstance(t, v);  // engine state (Dictionary, HashSet)
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate))
             {
-                object n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                object n = Serializer.NewInstance(t);
                 map[v] = n;
                 for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                     foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
