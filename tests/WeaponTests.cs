@@ -15,8 +15,6 @@ public class WeaponTests
             NextAttack = next, VolleyAmt = volleys, VolleyRate = volleyRate, AttackRate = cooldown, TelegraphTimer = telegraph };
     }
 
-    static bool Near(Vector3 a, Vector3 b) => (a - b).magnitude < 0.01f;
-
     // Projectiles fired so far with this damage.
     static DamageHitbox[] Shots(float dmg) => Object.FindObjectsOfType<DamageHitbox>().Where(d => d.Damage == dmg && d.name.EndsWith("(Clone)")).ToArray();
 
@@ -50,7 +48,7 @@ public class WeaponTests
         gun.Attack(Vector3.right, 0);
         EngineLoop.Step();
         DamageHitbox shot = Assert.Single(Shots(1));
-        Assert.True(Near(new Vector3(10, 0, 0), shot.Trajectory));
+        TestScene.Near(new Vector3(10, 0, 0), shot.Trajectory);
         Assert.Same(gun.gameObject, shot.Source);
     }
 
@@ -157,14 +155,14 @@ public class WeaponTests
         lockOn.currentTarget = a;
         lockOn.hoverTarget = b;
         EngineLoop.Run(0.04f);
-        Assert.True(Near(new Vector3(10, 0, 10) / Mathf.Sqrt(2), Assert.Single(Shots(1)).Trajectory));
+        TestScene.Near(new Vector3(10, 0, 10) / Mathf.Sqrt(2), Assert.Single(Shots(1)).Trajectory);
         lockOn.targetting = false;
         EngineLoop.Step();
         Assert.Same(b, gun.target);
         lockOn.hovering = false;
         EngineLoop.Step();
         Assert.False(gun.attackTowardsTarget);
-        Assert.True(Near((AimPoint() - p.transform.position).normalized, gun.attackDirection));
+        TestScene.Near((AimPoint() - p.transform.position).normalized, gun.attackDirection);
         p.SetHolding(new GameObject("Rock").transform);
         EngineLoop.Step();
         Assert.False(p.IsHolding());
@@ -201,7 +199,7 @@ public class WeaponTests
         Input.SetAxis("Shoot", 1);
         EngineLoop.Run(0.04f);
         Vector3 hit = new Vector3(0, Camera.main.transform.position.y, 19.5f);   // the wall under the crosshair
-        Assert.True(Near((hit - muzzle.position).normalized * 10, Assert.Single(Shots(1)).Trajectory));
+        TestScene.Near((hit - muzzle.position).normalized * 10, Assert.Single(Shots(1)).Trajectory);
         Assert.True(st.RecentlyShot > 1.9f);
     }
 
@@ -244,16 +242,16 @@ public class WeaponTests
         TestScene.Target(new Vector3(0, 0, 10));
         EngineLoop.Step();
         p.InitiateAttack();
-        Assert.True(Near(new Vector3(0, 0, 10), ap.attackDirection));
+        TestScene.Near(new Vector3(0, 0, 10), ap.attackDirection);
         EngineLoop.Step();
         lockOn.targetting = true;
         lockOn.currentTarget = TestScene.Target(new Vector3(10, 0, 0)).transform;
         p.InitiateAttack();
-        Assert.True(Near(new Vector3(10, 0, 0), ap.attackDirection));
-        Assert.True(Near(Vector3.right, p.transform.forward));   // turned, yaw only
+        TestScene.Near(new Vector3(10, 0, 0), ap.attackDirection);
+        TestScene.Near(Vector3.right, p.transform.forward);   // turned, yaw only
         lockOn.targetting = p.AttackTowardsSoftTarget = false;
         p.ContinueAttack();
-        Assert.True(Near(AimPoint() - p.transform.position, ap.attackDirection));
+        TestScene.Near(AimPoint() - p.transform.position, ap.attackDirection);
     }
 
     static Character Enemy(Vector3 pos)
@@ -288,7 +286,7 @@ public class WeaponTests
         d.melee = true;
         EngineLoop.Step();
         Assert.Equal(8, e.HP.currentValue);
-        Assert.True(Near(new Vector3(4, 0, 0), e.Knockback));    // away from the hitbox
+        TestScene.Near(new Vector3(4, 0, 0), e.Knockback);    // away from the hitbox
         Assert.Equal(0, Time.timeScale);
         EngineLoop.Run(0.5f);
         Assert.True(d == null);
@@ -306,7 +304,7 @@ public class WeaponTests
         d.KnockbackAmt = 4;
         EngineLoop.Run(0.1f);
         Assert.Equal(8, e.HP.currentValue);
-        Assert.True(Near(new Vector3(4, 0, 0), e.Knockback));
+        TestScene.Near(new Vector3(4, 0, 0), e.Knockback);
         var shell = new GameObject("Shell").AddComponent<ObjectBase>();
         shell.DeathEffect = new GameObject("Puff").transform;
         shell.gameObject.AddComponent<Rigidbody>().isKinematic = true;
@@ -330,7 +328,7 @@ public class WeaponTests
             var line = d.gameObject.AddComponent<LineRenderer>();
             EngineLoop.Step();
             Assert.Equal(i == 0 ? 10 : 8, e.HP.currentValue);
-            Assert.True(Near(new Vector3(0, 1, i == 0 ? 2.9f : 4.5f), line.GetPosition(1)));
+            TestScene.Near(new Vector3(0, 1, i == 0 ? 2.9f : 4.5f), line.GetPosition(1));
             Assert.True(d == null);
             Object.Destroy(wall);
         }
@@ -360,7 +358,7 @@ public class WeaponTests
         EngineLoop.Run(0.1f);
         Assert.Equal(4, e.HP.currentValue);     // then one hit a frame
         Assert.Equal(1, line.startWidth, 3);
-        Assert.True(Near(new Vector3(0, 1, 7.5f), b.endSphere.position));
+        TestScene.Near(new Vector3(0, 1, 7.5f), b.endSphere.position);
         b.WidthOscilationMag = 0.5f;            // the width swings smoothly half a unit either way
         b.WidthOscilationRate = 1;
         float min = 9, max = 0, jump = 0;
@@ -416,11 +414,11 @@ public class WeaponTests
         BeeGuidance toward = Bee(new Vector3(0, 1, 40));
         toward.setTrajectory(new Vector3(0, 0, -5));
         EngineLoop.Run(0.2f);
-        Assert.True(Near(new Vector3(0, 0, -1), sideways.transform.right));   // loops about its own right axis
+        TestScene.Near(new Vector3(0, 0, -1), sideways.transform.right);   // loops about its own right axis
         Assert.True(toward.movement.y > 0 && toward.transform.position.y > 1);   // nose-up
         EngineLoop.Run(0.4f);
         Assert.InRange(ahead.loopTimer, -4f, -1f);      // chasing, after a 0.5 s loop
-        Assert.True(Near(new Vector3(0, 1, -7), behind.transform.position));
+        TestScene.Near(new Vector3(0, 1, -7), behind.transform.position);
     }
 
     [Fact]
